@@ -1,0 +1,7 @@
+namespace SELTANIA.RReport
+{
+    public interface RAreaListener
+    {
+        void beforePrintingArea(RArea area);
+    }
+}

@@ -1,0 +1,7 @@
+namespace SELTANIA.RReport
+{
+    public interface RObjectListener
+	{
+        void objectClicked(RPage page, RObjectInstance oInstance);
+	}
+}

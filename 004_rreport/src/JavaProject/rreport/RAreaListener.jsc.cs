@@ -1,0 +1,5 @@
+namespace SELTANIA.RReport{
+	public interface RAreaListener {
+		void beforePrintingArea(RArea area);
+	}
+}

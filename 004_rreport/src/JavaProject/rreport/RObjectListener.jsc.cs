@@ -1,0 +1,5 @@
+namespace SELTANIA.RReport{
+	public interface RObjectListener {
+		void objectClicked(RPage page, RObjectInstance oInstance);
+	}
+}

@@ -5,14 +5,14 @@ using System.Windows.Forms;
 using System.IO;
 using SELTANIA.RBarcode;
 using SELTANIA.RReport;
-using SELTANIA.RBarcode.Rbarcode1D;
+using static SELTANIA.RBarcode.Rbarcode1D;
 
 namespace SELTANIA.RReportVB
 {
 	/// <summary>
 	/// Control de Visualización 
 	/// </summary>
-    [Description("RReport Barcode Component"), ToolboxBitmap(typeof(RVFormRReport), "SELTANIA.RReport.Designer.Barcode.bmp")]
+    [Description("RReport Barcode Component"), ToolboxBitmap(typeof(RVReport), "SELTANIA.RReport.Designer.Barcode.bmp")]
     public class RVBarcoding : RVObject
     {
         private RBarcoding rObjectField;

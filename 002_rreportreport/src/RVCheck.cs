@@ -10,7 +10,7 @@ namespace SELTANIA.RReportVB
 	/// <summary>
 	/// Control de Visualización 
 	/// </summary>
-    [Description("RReport CheckBox Component"), ToolboxBitmap(typeof(RVFormRReport), "SELTANIA.RReport.Designer.Check.bmp")]
+    [Description("RReport CheckBox Component"), ToolboxBitmap(typeof(RVReport), "SELTANIA.RReport.Designer.Check.bmp")]
     public class RVCheck : RVObject
     {
         private RCheck rObjectField;

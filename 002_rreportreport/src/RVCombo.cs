@@ -10,7 +10,7 @@ namespace SELTANIA.RReportVB
 	/// <summary>
 	/// Control de Visualización 
 	/// </summary>
-    [Description("RReport Combo Values Component"), ToolboxBitmap(typeof(RVFormRReport), "SELTANIA.RReport.Designer.Combo.bmp")]
+    [Description("RReport Combo Values Component"), ToolboxBitmap(typeof(RVReport), "SELTANIA.RReport.Designer.Combo.bmp")]
     public class RVCombo : RVObject
     {
         private RCombo rObjectField;

@@ -11,7 +11,7 @@ namespace SELTANIA.RReportVB
 	/// <summary>
 	/// Control de Visualización 
 	/// </summary>
-    [Description("RReport Field Component"), ToolboxBitmap(typeof(RVFormRReport), "SELTANIA.RReport.Designer.Field.bmp")]
+    [Description("RReport Field Component"), ToolboxBitmap(typeof(RVReport), "SELTANIA.RReport.Designer.Field.bmp")]
     public class RVField : RVObject
     {
         private RField rObjectField;

@@ -10,7 +10,7 @@ namespace SELTANIA.RReportVB
 	/// <summary>
 	/// Control de Visualización 
 	/// </summary>
-    [Description("RReport Graph Component"), ToolboxBitmap(typeof(RVFormRReport), "SELTANIA.RReport.Designer.Graph.bmp")]
+    [Description("RReport Graph Component"), ToolboxBitmap(typeof(RVReport), "SELTANIA.RReport.Designer.Graph.bmp")]
     public class RVGraph : RVObject
     {
         private RGraph rObjectField;

@@ -105,9 +105,9 @@ namespace SELTANIA.RReport {
                     barcode.BarguardBars = (value.CompareTo("Y") == 0);
                 if (k.CompareTo("UPCES") == 0) {
                     if (value.CompareTo("0") == 0)
-                        barcode.BarUPCESytem = SELTANIA.RBarcode.Rbarcode1D.tUPCESystem.UPCE0;
+                        barcode.BarUPCESytem = SELTANIA.RBarcode.Rbarcode1D.tUPCESystem.tUPCE_0;
                     if (value.CompareTo("1") == 0)
-                        barcode.BarUPCESytem = SELTANIA.RBarcode.Rbarcode1D.tUPCESystem.UPCE1;
+                        barcode.BarUPCESytem = SELTANIA.RBarcode.Rbarcode1D.tUPCESystem.tUPCE_1;
                 }
                 if (k.CompareTo("CODABARS") == 0) {
                     if (value.Length > 0)
@@ -127,11 +127,11 @@ namespace SELTANIA.RReport {
                     barcode.BarCheckCharacter = ((value.CompareTo("Y") == 0));
                 if (k.CompareTo("CODE128S") == 0) {
                     if (value == "A")
-                        barcode.BarCode128Set = SELTANIA.RBarcode.Rbarcode1D.tCode128Type.SetA;
+                        barcode.BarCode128Set = SELTANIA.RBarcode.Rbarcode1D.tCode128Type.setA;
                     if (value == "B")
-                        barcode.BarCode128Set = SELTANIA.RBarcode.Rbarcode1D.tCode128Type.SetB;
+                        barcode.BarCode128Set = SELTANIA.RBarcode.Rbarcode1D.tCode128Type.setB;
                     if (value == "C")
-                        barcode.BarCode128Set = SELTANIA.RBarcode.Rbarcode1D.tCode128Type.SetC;
+                        barcode.BarCode128Set = SELTANIA.RBarcode.Rbarcode1D.tCode128Type.setC;
                 }
 
                 if (k.CompareTo("BARHEIGH") == 0)

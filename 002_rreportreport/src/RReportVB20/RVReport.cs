@@ -240,7 +240,7 @@ public RVReport() {
 	if (this.settingsForm.workingDirectory.Length>0)
            this.currentDirName = this.settingsForm.workingDirectory;
 	this.settingsForm.workingDirectory = this.currentDirName;
-  wDir = Directory.GetCurrentDirectory()+ "\\";
+  wDir = Directory.GetCurrentDirectory()+ Path.DirectorySeparatorChar;
 
   this.newReport(false);
 
@@ -627,7 +627,7 @@ void itemSave_actionPerformed (Object sender, EventArgs e){
   if (this.currentFileName.Length==0){
         this.itemSaveAs_actionPerformed(null,null);
   }else
-        this.exportFile(this.currentDirName+ "\\"+ this.currentFileName);
+        this.exportFile(Path.Combine(this.currentDirName, this.currentFileName));
 }
 
 void itemSaveAs_actionPerformed (Object sender, EventArgs e){

@@ -126,7 +126,7 @@ namespace SELTANIA.RReport
 
         protected com.lowagie.text.Image convertToJavaImage(System.Drawing.Image im)
         {
-            String path = PDFLayer.tmpFilesDir + "\\tmpImage" + rnd.Next() + ".png";
+            String path = Path.Combine(PDFLayer.tmpFilesDir, "tmpImage" + rnd.Next() + ".png");
             im.Save(path, System.Drawing.Imaging.ImageFormat.Png);
 
 

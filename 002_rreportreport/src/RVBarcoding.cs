@@ -63,7 +63,7 @@ namespace SELTANIA.RReportVB
 			try
 			{
 			    updateCM();
-				o.WriteLine("CODETYPE="+rObjectField.barcode.BarType);
+				o.WriteLine("CODETYPE="+(int)rObjectField.barcode.BarType);
 				o.WriteLine("NSIZE   ="+rObjectField.barcode.Nsize);
 				o.WriteLine("XSIZE   ="+rObjectField.barcode.Xsize);
 				o.WriteLine("ISIZE   ="+rObjectField.barcode.Isize);
@@ -72,13 +72,13 @@ namespace SELTANIA.RReportVB
 				o.WriteLine("SUP_HEIG="+rObjectField.barcode.BarSupHeight);
 				if (rObjectField.barcode.BarUPCEANSupplement2.Length>0)
 				{
-					o.WriteLine("SUPPLEME=2");
 					o.WriteLine("SUP_CODE="+rObjectField.barcode.BarUPCEANSupplement2);
+					o.WriteLine("SUPPLEME=2");
 				}
 				else if (rObjectField.barcode.BarUPCEANSupplement5.Length>0)
 				{
-					o.WriteLine("SUPPLEME=5");
 					o.WriteLine("SUP_CODE="+rObjectField.barcode.BarUPCEANSupplement5);
+					o.WriteLine("SUPPLEME=5");
 				}
 				else	
    					o.WriteLine("SUP_CODE="+rObjectField.barcode.BarSupplement);
@@ -86,7 +86,7 @@ namespace SELTANIA.RReportVB
 				o.WriteLine("POSTNETS="+rObjectField.barcode.BarPostnetHeightShortBar);				
 				o.WriteLine("LEFTMARG="+rObjectField.barcode.BarleftMargin);
 				o.WriteLine("TOPMARGI="+rObjectField.barcode.BartopMargin);
-				o.WriteLine("BARCOLOR="+rObjectField.barcode.BarForeColor);
+				o.WriteLine("BARCOLOR="+RVObject.colorTostring(rObjectField.barcode.BarForeColor));
 				o.WriteLine("FONTC   ="+RVObject.colorTostring(rObjectField.barcode.BarFontColor));
    			    o.WriteLine("BACKC   ="+RVObject.colorTostring(rObjectField.barcode.BarBackColor));
 				if (rObjectField.barcode.BarTextOnTop)
@@ -97,7 +97,7 @@ namespace SELTANIA.RReportVB
 					o.WriteLine("GUARDBAR=Y");
 				else
 					o.WriteLine("GUARDBAR=N");
-				o.WriteLine("UPCES   ="+rObjectField.barcode.BarUPCESytem);
+				o.WriteLine("UPCES   ="+getPropUPCE_Sytem());
 				o.WriteLine("CODABARP="+rObjectField.barcode.BarCODABARStopChar);
 				o.WriteLine("CODABARS="+rObjectField.barcode.BarCODABARStartChar);
 				o.WriteLine("TEXTFONT="+RVObject.fontTostring(rObjectField.barcode.BarFont));
@@ -106,7 +106,7 @@ namespace SELTANIA.RReportVB
 					o.WriteLine("CHECKC  =Y");
 				else
 					o.WriteLine("CHECKC  =N");
-				o.WriteLine("CODE128S="+rObjectField.barcode.BarCode128Set);
+				o.WriteLine("CODE128S="+getPropCode128_Set());
 				o.WriteLine("BARHEIGH="+rObjectField.barcode.BarHeight);						
 			}
 			catch (Exception e)

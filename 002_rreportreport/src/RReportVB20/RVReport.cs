@@ -1050,6 +1050,7 @@ private void printReport(bool preview, bool print, bool exportPDF, bool exportTo
           closePDFFile=true;
        }
   }
+  bool printingDisabled = myreport.isPrintingDisabled();
   if (!preview && !print) myreport.disablePrinting(true);
 
   if (preview && this.itemPreviewCustom.Checked){
@@ -1069,6 +1070,7 @@ private void printReport(bool preview, bool print, bool exportPDF, bool exportTo
      }
   }
   myreport.endReport();
+  myreport.disablePrinting(printingDisabled);
   this.Cursor = Cursors.Default;
   if (preview && this.itemPreviewCustom.Checked){
      Win.ShowNow();

@@ -346,8 +346,7 @@ public bool openDB() {
 				importAssembly=Assembly.LoadFrom(dbConAssembly);
 		}
 		else {
-				dbCon=new OleDbConnection();
-				importAssembly=dbCon.GetType().Assembly;
+				importAssembly=typeof(OleDbConnection).Assembly;
 			}
 
 		 Type dbConType = importAssembly.GetType(dbConClass, true, true);

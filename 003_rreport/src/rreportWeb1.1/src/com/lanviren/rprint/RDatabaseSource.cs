@@ -244,7 +244,7 @@ namespace SELTANIA.RReport
             try
             {
                 if (msSQL.ToUpper().Trim().IndexOf("SELECT ") != 0)
-                    msSQL = "SELECT///FROM " + msSQL;
+                    msSQL = "SELECT * FROM " + msSQL;
 
                 System.String currentSQL = msSQL;
 

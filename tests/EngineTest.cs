@@ -1,0 +1,126 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using SELTANIA.RReport.Exp;
+using Xunit;
+using static SELTANIA.RReport.Tests.Reports;
+
+namespace SELTANIA.RReport.Tests
+{
+    public class EngineTest : IUserFunctions
+    {
+        public object executeFunction(string functionName, object[] parameters)
+        {
+            if (functionName == "TWICE") return Convert.ToDouble(parameters[0]) * 2;
+            return null;
+        }
+
+        static Report runSales(object[,] rows)
+        {
+            string rep = write(
+                area("HEADER VISIBLE", "Header", RArea.AREA_REPORT_HEADER, field("title", "=\"Sales of \" & TRIM(\" fruit \")", 0)),
+                area("", "Detail", RArea.AREA_DETAIL, field("name", "", 0, false), field("amount", "", 6, false), field("twice", "=TWICE([amount])", 12)),
+                area("FOOTER VISIBLE", "Footer", RArea.AREA_REPORT_FOOTER, field("total", "=\"Total \" & SUM(\"Detail.amount\")", 0)));
+            Report report = new Report();
+            Assert.True(report.importReport(rep));
+            report.disablePrinting(true);
+            report.getAreaByName("Detail").setDataSource(new RArraySource(new[] { "name", "amount" }, rows));
+            report.prepare();
+            report.printArea(report.getAreaByName("Detail"));
+            report.endReport();
+            return report;
+        }
+
+        [Fact]
+        public void ArrayRowsExpressionsAndUserFunctionsReachThePdf()
+        {
+            Evaluator.userFunctions = this;
+            Report report = runSales(new object[,] { { "Apples", 3.0 }, { "Pears", 4.5 } });
+            string pdf = Path.GetTempFileName();
+            report.exportPDF(pdf);
+            string text = pdfText(pdf);
+            Assert.Contains("Sales of fruit", text);
+            Assert.Matches(@"Apples\s+3\s+6", text);
+            Assert.Matches(@"Pears\s+4.5\s+9", text);
+            Assert.Contains("Total 7.5", text);
+        }
+
+        [Fact]
+        public void HtmlHasTheRowsOfTheArray()
+        {
+            string html = runSales(new object[,] { { "Plums", 2.0 } }).getHTML();
+            Assert.Contains("Plums", html);
+            Assert.Contains("Total 2", html);
+        }
+            static string runToText(string rep, Action<Report> fill, string printed)
+        {
+            Report report = new Report();
+            Assert.True(report.importReport(rep));
+            report.disablePrinting(true);
+            fill(report);
+            report.prepare();
+            report.printArea(report.getAreaByName(printed));
+            report.endReport();
+            string pdf = Path.GetTempFileName();
+            report.exportPDF(pdf);
+            return pdfText(pdf);
+        }
+
+        [Fact]
+        public void GroupsOnAnArrayGetAHeaderAndATotalEach()
+        {
+            List<string> detail = area("", "GD", RArea.AREA_GROUP_DETAIL, field("name", "", 1, false), field("amount", "", 7, false));
+            detail.InsertRange(2, new[] { line("GROUPHDR", "GH"), line("GROUPFOO", "GF"), line("GROUPBY", "country") });
+            string rep = write(area("", "GH", RArea.AREA_GROUP_HEADER, field("country", "", 0, false)), detail,
+                area("", "GF", RArea.AREA_GROUP_FOOTER, field("sum", "=\"Sum \" & SUM(\"GD.amount\")", 1)));
+            string text = runToText(rep, r => r.getAreaByName("GD").setDataSource(new RArraySource(new[] { "country", "name", "amount" },
+                new object[,] { { "Spain", "Ana", 1.0 }, { "Spain", "Luis", 2.0 }, { "France", "Marc", 5.0 } })), "GD");
+            Assert.Matches(@"Spain\s+Ana\s+1\s+Luis\s+2\s+Sum 3\s+France\s+Marc\s+5\s+Sum 5", text);
+        }
+
+        [Fact]
+        public void LinkedArraySourcePrintsTheRowsOfEachMasterRow()
+        {
+            string rep = write(area("", "Customers", RArea.AREA_DETAIL, field("name", "", 0, false)),
+                area("", "Orders", RArea.AREA_DETAIL, field("item", "", 2, false)));
+            string text = runToText(rep, r =>
+            {
+                RArraySource customers = new RArraySource(new[] { "id", "name" }, new object[,] { { 1, "Ann" }, { 2, "Bob" } });
+                RArraySource orders = new RArraySource(new[] { "custid", "item" }, new object[,] { { 2, "cup" }, { 1, "pen" }, { 1, "ink" } });
+                orders.setLinkSource(customers);
+                orders.setFromFields(new[] { "id" });
+                orders.setToFields(new[] { "custid" });
+                r.getAreaByName("Customers").setDataSource(customers);
+                r.getAreaByName("Orders").setDataSource(orders);
+                r.getAreaByName("Orders").setLinkedArea(r.getAreaByName("Customers"));
+            }, "Customers");
+            Assert.Matches(@"Ann\s+pen\s+ink\s+Bob\s+cup", text);
+        }
+
+        [Fact]
+        public void AreaIsFilledFromTheSourceClassItsFileNames()
+        {
+            List<string> detail = area("", "Detail", RArea.AREA_DETAIL, field("who", "", 0, false));
+            detail.Insert(1, line("RSOURCEN", typeof(OwnSource).AssemblyQualifiedName));
+            Assert.Matches(@"Ann\s+Bob", runToText(write(detail), r => { }, "Detail"));
+        }
+    }
+
+    public class OwnSource : RSource
+    {
+        int row = -1;
+        string[] names = { "Ann", "Bob" };
+        public object rsource_getData(string f) { return f == "who" ? names[row] : null; }
+        public bool rsource_nextRecord() { return ++row < names.Length; }
+        public bool rsource_start() { row = -1; return true; }
+        public void rsource_end() { }
+        public RSource getLinkSource() { return null; }
+        public void setLinkSource(RSource l) { }
+        public string[] getFromFields() { return null; }
+        public string[] getToFields() { return null; }
+        public void setFromFields(string[] s) { }
+        public void setToFields(string[] s) { }
+        public void setParameter(string param, string value) { }
+        public void rsource_finalize() { }
+    }
+}

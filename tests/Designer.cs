@@ -1,6 +1,6 @@
 using System;
 using System.Reflection;
-using System.Threading;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using SELTANIA.RReportVB;
 
@@ -11,16 +11,15 @@ namespace SELTANIA.RReport.Tests
     {
         const BindingFlags any = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
 
-        // answers the next window titled `title` (a message box or dialog) by pressing `key`
-        internal static Thread answer(string title, string key)
+        // answers the next window titled `title` (a message box or dialog) by pressing `key`; true once answered
+        internal static Task<bool> answer(string title, string key)
         {
-            Thread t = new Thread(() =>
+            return Task.Run(() =>
             {
                 string w = DesignerTest.xdotool("search --sync --onlyvisible --name \"" + title + "\"").Split('\n')[0];
                 if (w.Length > 0) DesignerTest.xdotool("key --window " + w + " " + key);
+                return w.Length > 0;
             });
-            t.Start();
-            return t;
         }
 
         internal static RVReport start()

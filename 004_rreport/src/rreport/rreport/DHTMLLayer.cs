@@ -216,7 +216,7 @@ namespace SELTANIA.RReport
                          "margin:0px 0px 0px 0px; " +
                          "padding:0px 0px 0px 0px; " +
                          "color:" + RFi.fontColortoHTML(RFi.FontColor) + "; " +
-                         "font-family:" + RFi.FontType.FontFamily + "; " +
+                         "font-family:" + RFi.FontType.FontFamily.Name + "; " +
                          "font-size:" + RFi.FontType.Size+ "px; " +
                          "font-weight:" + bold + "; " +
                          "font-style:" + italic + "; " +
@@ -265,7 +265,7 @@ namespace SELTANIA.RReport
                          "margin:0px 0px 0px 0px; " +
                          "padding:0px 0px 0px 0px; " +
                          "color:" + RCo.fontColortoHTML(RCo.FontColor) + "; " +
-                         "font-family:" + RCo.FontType.FontFamily + "; " +
+                         "font-family:" + RCo.FontType.FontFamily.Name + "; " +
                          "font-size:" + RCo.FontType.Size+ "px; " +
                          "font-weight:" + bold + "; " +
                          "font-style:" + italic + "; " +

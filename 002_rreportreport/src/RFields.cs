@@ -18,6 +18,7 @@ namespace SELTANIA.RReportVB
         {
             Size = new Size(width, 20);
             button.Text = "...";
+            button.Font = new Font(button.Font.FontFamily, 7f);
             button.Width = 22;
             button.Dock = DockStyle.Right;
             button.Click += new EventHandler(button_actionPerformed);

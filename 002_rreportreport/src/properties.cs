@@ -661,11 +661,11 @@ namespace SELTANIA.RReportVB
             }
             if (currentobject is RVAreaPanel)
             {
-                ((RVAreaPanel)currentobject).Refresh();
+                ((RVAreaPanel)currentobject).area.refresh();
             }
             if (currentobject is RVObject)
             {
-                ((RVObject)currentobject).area.areaPanel.Refresh();
+                ((RVObject)currentobject).area.refresh();
             }
             reloadComponents();
         }

@@ -270,6 +270,7 @@ namespace SELTANIA.RReportVB
 		}
 		public void refresh() {
 			report.refresh();
+			Refresh();
 		}
 		
 		public void deSelect() {

@@ -42,6 +42,7 @@ namespace SELTANIA.RReportVB
 
 
 			btnName.Size=new Size(115,20);
+			btnName.Font=new Font(btnName.Font.FontFamily,8f);
 			btnName.ForeColor=Color.Black;
 			btnName.Text="";
 			btnName.Dock=DockStyle.Top;

@@ -559,6 +559,7 @@ int i;
         int height= c.Size.Height;
         c.Size = new Size(this.getReportWidthPixels(),height);
         c.Location=new Point(0,cur);
+        ((RVAreaPanel)c).area.Refresh();
         cur+=height;
      }
      rowRule.setHeight(cur);

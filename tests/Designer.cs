@@ -16,8 +16,20 @@ namespace SELTANIA.RReport.Tests
         {
             return Task.Run(() =>
             {
-                string w = DesignerTest.xdotool("search --sync --onlyvisible --name \"" + title + "\"").Split('\n')[0];
+                string w = DesignerTest.xdotool("search --sync --onlyvisible --name \"^" + title + "$\"").Split('\n')[0];
                 if (w.Length > 0) DesignerTest.xdotool("key --window " + w + " " + key);
+                return w.Length > 0;
+            });
+        }
+
+        // types `text` and Return into the next window titled `title`, such as a file dialog
+        internal static Task<bool> typeInto(string title, string text)
+        {
+            return Task.Run(() =>
+            {
+                string w = DesignerTest.xdotool("search --sync --onlyvisible --name \"^" + title + "$\"").Split('\n')[0];
+                if (w.Length > 0) DesignerTest.xdotool("windowfocus --sync " + w + " type --delay 20 \"" + text + "\"");
+                if (w.Length > 0) DesignerTest.xdotool("key --window " + w + " Return");
                 return w.Length > 0;
             });
         }

@@ -22,14 +22,14 @@ namespace SELTANIA.RReport.Tests
             });
         }
 
-        // types `text` and Return into the next window titled `title`, such as a file dialog
-        internal static Task<bool> typeInto(string title, string text)
+        // types `text`, then `keys`, into the next window titled `title`, such as a file dialog
+        internal static Task<bool> typeInto(string title, string text, string keys = "Return")
         {
             return Task.Run(() =>
             {
                 string w = DesignerTest.xdotool("search --sync --onlyvisible --name \"^" + title + "$\"").Split('\n')[0];
                 if (w.Length > 0) DesignerTest.xdotool("windowfocus --sync " + w + " type --delay 20 \"" + text + "\"");
-                if (w.Length > 0) DesignerTest.xdotool("key --window " + w + " Return");
+                if (w.Length > 0) DesignerTest.xdotool("key --window " + w + " " + keys);
                 return w.Length > 0;
             });
         }

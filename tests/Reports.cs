@@ -30,7 +30,14 @@ namespace SELTANIA.RReport.Tests
 
         internal static string write(params List<string>[] areas)
         {
-            List<string> l = new List<string> { "REPORT", line("NAME", "Test"), "--- END REPORT HEADER---", line("AREA", "HEADER HIDDEN"), "--- END AREA ---" };
+            return write(new string[0], areas);
+        }
+
+        internal static string write(string[] header, params List<string>[] areas)
+        {
+            List<string> l = new List<string> { "REPORT", line("NAME", "Test") };
+            l.AddRange(header);
+            l.AddRange(new[] { "--- END REPORT HEADER---", line("AREA", "HEADER HIDDEN"), "--- END AREA ---" });
             foreach (List<string> a in areas) { l.AddRange(a); l.Add("--- END AREA ---"); }
             string file = Path.Combine(Path.GetTempPath(), "rreport-" + Guid.NewGuid().ToString("N") + ".rep");
             File.WriteAllLines(file, l);

@@ -1,0 +1,7 @@
+<%@ Page Language="C#" %>
+<%@ Register TagPrefix="rr" Namespace="SELTANIA.RReport" Assembly="SELTANIA.RReport" %>
+<html>
+<body>
+<rr:ReportWebControl runat="server" reportFile="report.rep" format="HTML" />
+</body>
+</html>

@@ -7,12 +7,18 @@ namespace SELTANIA.RReport.Tests
 {
     public class DesignerTest
     {
+        // runs xdotool; a search is run again when a window that closes meanwhile made it fail
         internal static string xdotool(string args)
         {
-            Process p = Process.Start(new ProcessStartInfo("timeout", "60 xdotool " + args) { UseShellExecute = false, RedirectStandardOutput = true });
-            string output = p.StandardOutput.ReadToEnd();
-            p.WaitForExit();
-            return output.Trim();
+            string output = "";
+            for (Stopwatch time = Stopwatch.StartNew(); output.Length == 0 && time.Elapsed.TotalSeconds < 60; )
+            {
+                Process p = Process.Start(new ProcessStartInfo("timeout", "60 xdotool " + args) { UseShellExecute = false, RedirectStandardOutput = true });
+                output = p.StandardOutput.ReadToEnd().Trim();
+                p.WaitForExit();
+                if (!args.StartsWith("search")) break;
+            }
+            return output;
         }
 
         [Fact]

@@ -20,7 +20,9 @@ namespace SELTANIA.RReport.Tests
             string rep = write(
                 area("HEADER VISIBLE", "Header", RArea.AREA_REPORT_HEADER, field("title", "=\"Sales of \" & TRIM(\" fruit \")", 0)),
                 area("", "Detail", RArea.AREA_DETAIL, field("name", "", 0, false), field("amount", "", 6, false), field("twice", "=TWICE([amount])", 12)),
-                area("FOOTER VISIBLE", "Footer", RArea.AREA_REPORT_FOOTER, field("total", "=\"Total \" & SUM(\"Detail.amount\")", 0)));
+                area("FOOTER VISIBLE", "Footer", RArea.AREA_REPORT_FOOTER, field("total", "=\"Total \" & SUM(\"Detail.amount\") & [nosuch]", 0),
+                    field("stats", "=COUNT(\"Detail.amount\") & \" \" & MAX(\"Detail.amount\") & \" \" & MIN(\"Detail.amount\") & \" \" & AVG(\"Detail.amount\")", 5),
+                    field("last", "=\"Last \" & [Detail.name]", 11)));
             Report report = new Report();
             Assert.True(report.importReport(rep));
             report.disablePrinting(true);
@@ -42,7 +44,7 @@ namespace SELTANIA.RReport.Tests
             Assert.Contains("Sales of fruit", text);
             Assert.Matches(@"Apples\s+3\s+6", text);
             Assert.Matches(@"Pears\s+4.5\s+9", text);
-            Assert.Contains("Total 7.5", text);
+            Assert.Matches(@"Total 7.5\s+2 4.5 3 3.75\s+Last Pears", text);
         }
 
         [Fact]

@@ -48,6 +48,19 @@ namespace SELTANIA.RReport.Tests
         }
 
         [Fact]
+        public void ReportFileWithPdfFileWritesThePdfWhileItRuns()
+        {
+            string pdf = Path.GetTempFileName();
+            Report report = new Report();
+            Assert.True(report.importReport(write(new[] { line("PDFFILE", pdf) }, area("", "Detail", RArea.AREA_DETAIL, field("row", "Written row", 0)))));
+            report.disablePrinting(true);
+            report.prepare();
+            report.printArea(report.getAreaByName("Detail"));
+            report.endReport();
+            Assert.Contains("Written row", pdfText(pdf));
+        }
+
+        [Fact]
         public void HtmlHasTheRowsOfTheArray()
         {
             string html = runSales(new object[,] { { "Plums", 2.0 } }).getHTML();

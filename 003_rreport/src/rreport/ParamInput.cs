@@ -53,11 +53,11 @@ public class ParamInput : Form
   void button1_actionPerformed(Object sender, EventArgs e)   {
 	this.cancelled=false;
     this.result= textField1.Text; 
-    this.Hide();
+    this.DialogResult = DialogResult.OK;
   }	
   
   void button2_actionPerformed(Object sender, EventArgs e)	{
 	this.cancelled=true;
-	this.Hide();
+	this.DialogResult = DialogResult.Cancel;
   }
 }

@@ -55,14 +55,14 @@ namespace SELTANIA.RReportVB
         private void btnOK_actionPerformed(System.Object sender, System.EventArgs e)
         {
             cancelled = false;
-            Hide();
+            DialogResult = DialogResult.OK;
         }
       
 
         private void btnCancel_actionPerformed(System.Object sender, System.EventArgs e)
         {
             cancelled = true;
-            Hide();
+            DialogResult = DialogResult.Cancel;
         }
 
 

@@ -61,8 +61,11 @@ namespace SELTANIA.RBarcode
             if (modules == null)
                 g.DrawRectangle(new Pen(BarForeColor), BarleftMargin, barsTop, barsWidth, barHeight);
             else
+            {
+                Brush bars = new SolidBrush(BarForeColor);
                 for (int i = 0; i < modules.Length; i++)
-                    if (modules[i]) g.FillRectangle(new SolidBrush(BarForeColor), BarleftMargin + i * Xsize, barsTop, Xsize, barHeight);
+                    if (modules[i]) g.FillRectangle(bars, BarleftMargin + i * Xsize, barsTop, Xsize, barHeight);
+            }
             StringFormat centre = new StringFormat();
             centre.Alignment = StringAlignment.Center;
             int textTop = BarTextOnTop ? BartopMargin : barsTop + barHeight;

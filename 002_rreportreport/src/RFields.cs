@@ -23,11 +23,21 @@ namespace SELTANIA.RReportVB
             button.Dock = DockStyle.Right;
             button.Click += new EventHandler(button_actionPerformed);
             text.Dock = DockStyle.Fill;
+            text.LostFocus += new EventHandler(lostfocus);
             Controls.Add(text);
             Controls.Add(button);
         }
 
         protected abstract bool edit();
+
+        // a typed value counts when the text loses the focus; read-only texts change through edit()
+        private void lostfocus(object sender, EventArgs e)
+        {
+            if (!text.ReadOnly)
+            {
+                changed();
+            }
+        }
 
         protected void changed()
         {
@@ -53,12 +63,6 @@ namespace SELTANIA.RReportVB
     {
         public RLargeTextField(int width) : base(width)
         {
-            text.LostFocus += new EventHandler(lostfocus);
-        }
-
-        private void lostfocus(object sender, EventArgs e)
-        {
-            changed();
         }
 
         protected override bool edit()
@@ -134,12 +138,6 @@ namespace SELTANIA.RReportVB
         public RFileField(bool open, int width) : base(width)
         {
             this.open = open;
-            text.LostFocus += new EventHandler(lostfocus);
-        }
-
-        private void lostfocus(object sender, EventArgs e)
-        {
-            changed();
         }
 
         protected override bool edit()

@@ -42,21 +42,31 @@ namespace SELTANIA.RReport.Tests
             Task<bool> warning = answer("Evaluation version Warning", "Return");
             run(report);
             Assert.True(warning.Result);
-            win.Show();
             Label page = (Label)typeof(RReportWindow).GetField("txtPage", any).GetValue(win);
             Action<string> click = h => typeof(RReportWindow).GetMethod(h, any).Invoke(win, new object[] { null, EventArgs.Empty });
-            click("itemUp_actionPerformed");
-            click("itemUp_actionPerformed");
-            Assert.Equal("3/" + report.getMaxPages(), page.Text);
+            string[] pages = new string[2];
+            win.Shown += (s, e) =>
+            {
+                click("itemUp_actionPerformed");
+                click("itemUp_actionPerformed");
+                pages[0] = page.Text;
+                click("itemDown_actionPerformed");
+                pages[1] = page.Text;
+                click("itemZoomup_actionPerformed");
+                click("itemTwopages_actionPerformed");
+                click("itemExit_actionPerformed");
+            };
+            Form main = new Form();
+            main.Show();
+            // the preview is modal: Exit must end it, and give the other windows their input back
+            win.ShowNow();
+            Assert.Equal(new[] { "3/" + report.getMaxPages(), "2/" + report.getMaxPages() }, pages);
             Assert.True(report.getMaxPages() >= 3);
-            click("itemDown_actionPerformed");
-            Assert.Equal("2/" + report.getMaxPages(), page.Text);
-            click("itemZoomup_actionPerformed");
             Assert.Equal(1.25, report.getScale());
-            click("itemTwopages_actionPerformed");
             Assert.Equal(2, report.getShowPages());
-            click("itemExit_actionPerformed");
             Assert.False(win.Visible);
+            Assert.True(main.Enabled);
+            main.Close();
         }
 
         [Fact]

@@ -70,7 +70,7 @@ namespace SELTANIA.RReportVB
 
         public void buttonCLicked(object sender, EventArgs e)
         {
-            Hide();
+            DialogResult = DialogResult.OK;
         }
     }
 }

@@ -258,7 +258,7 @@ namespace SELTANIA.RReport
 
 		private void itemExit_actionPerformed(Object sender,EventArgs e)
 		{
-			Hide();
+			DialogResult = DialogResult.OK;
 		}
 
 		private void itemPrint_actionPerformed(Object sender,EventArgs e)

@@ -147,7 +147,7 @@ namespace SELTANIA.RReportVB
 					area.endXDragging=e.X;
 					area.endYDragging=e.Y;
 
-					this.Refresh();
+					area.Refresh();
 				}
 
 			}
@@ -187,7 +187,7 @@ namespace SELTANIA.RReportVB
 					area.endYDragging=e.Y;;
 					area.dragging=false;
 					area.selectRectangle();	
-					this.Refresh();
+					area.Refresh();
 				}
 
 			}

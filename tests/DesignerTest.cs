@@ -22,7 +22,7 @@ namespace SELTANIA.RReport.Tests
         }
 
         [Fact]
-        public void StartShowsTheEvaluationPromptThenTheMainWindow()
+        public void StartShowsTheEvaluationPromptThenTheMainWindowOrEndsOnNo()
         {
             string dir = Path.GetDirectoryName(typeof(SELTANIA.RReportVB.RVReport).Assembly.Location);
             Process vb = Process.Start(new ProcessStartInfo("mono", "SELTANIA.RReportVB.exe") { WorkingDirectory = dir, UseShellExecute = false });
@@ -34,6 +34,17 @@ namespace SELTANIA.RReport.Tests
                 string main = xdotool("search --sync --onlyvisible --name \"RReport Visual Builder for .NET\"");
                 Assert.NotEqual("", main);
                 Assert.False(vb.HasExited);
+            }
+            finally
+            {
+                if (!vb.HasExited) vb.Kill();
+            }
+            // No to the agreement ends the program, with no question after it
+            vb = Process.Start(new ProcessStartInfo("mono", "SELTANIA.RReportVB.exe") { WorkingDirectory = dir, UseShellExecute = false });
+            try
+            {
+                xdotool("key --window " + xdotool("search --sync --onlyvisible --name \"Evaluation version Warning\"") + " n");
+                Assert.True(vb.WaitForExit(30000));
             }
             finally
             {

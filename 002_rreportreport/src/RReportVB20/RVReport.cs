@@ -381,7 +381,7 @@ public RVReport() {
 	if (isEvaluationVersion())
       {
            if (System.Windows.Forms.MessageBox.Show("You are running an evaluation version. Please read license in enclosed readme.txt file. Select YES if you agree.", "Evaluation version Warning" ,System.Windows.Forms.MessageBoxButtons.YesNo,System.Windows.Forms.MessageBoxIcon.Question)==System.Windows.Forms.DialogResult.No){
-  		      System.Windows.Forms.Application.Exit();
+  		      System.Environment.Exit(0);
         }
       }
 

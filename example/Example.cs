@@ -27,7 +27,7 @@ class Example : IUserFunctions
         }
         Evaluator.userFunctions = new Example();
         Report report = new Report();
-        report.importReport(args[0]);
+        if (!report.importReport(args[0])) return;
         RArea sales = report.getAreaByName("Sales");
         sales.setDataSource(new RArraySource(new[] { "country", "name", "amount" }, rows));
         report.disablePrinting(true);

@@ -40,6 +40,8 @@ namespace com.lowagie.text
     public class Document
     {
         internal readonly iTextSharp.text.Document document;
+        // the writer's output, closed with the document as iText for J# does
+        internal Stream stream;
 
         public Document(Rectangle pageSize, float marginLeft, float marginRight, float marginTop, float marginBottom)
         {
@@ -50,7 +52,7 @@ namespace com.lowagie.text
         public void addSubject(string subject) { document.AddSubject(subject); }
         public void open() { document.Open(); }
         public void newPage() { document.NewPage(); }
-        public void close() { document.Close(); }
+        public void close() { document.Close(); stream?.Close(); }
         public void add(Image image) { document.Add(image.image); }
     }
 
@@ -80,6 +82,7 @@ namespace com.lowagie.text.pdf
 
         public static PdfWriter getInstance(Document document, Stream os)
         {
+            document.stream = os;
             return new PdfWriter(iTextSharp.text.pdf.PdfWriter.GetInstance(document.document, os));
         }
 

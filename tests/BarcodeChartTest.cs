@@ -30,16 +30,18 @@ namespace SELTANIA.RReport.Tests
             Report report = new Report();
             Assert.True(report.importReport(file));
             report.disablePrinting(true);
-            report.getAreaByName("Detail").setDataSource(new RArraySource(new[] { "sku" }, new object[,] { { "AB-12" }, { "CD-345" } }));
-            string pages = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
-            report.setImageFile(pages, "PNG");
+            report.getAreaByName("Detail").setDataSource(new RArraySource(new[] { "sku" }, new object[,] { { "AB-12" }, { "CD-345" }, { "EF-6789" } }));
             report.prepare();
             report.printArea(report.getAreaByName("Detail"));
             report.endReport();
+            // the pages are drawn again for the PDF: each barcode keeps its record's code
+            string pdf = Path.GetTempFileName();
+            report.exportPDF(pdf);
+            Reports.run("pdftoppm", "-png -r 216 -singlefile " + pdf + " " + pdf);
             BarcodeReader reader = new BarcodeReader();
             reader.Options.TryHarder = true;
-            string[] found = reader.DecodeMultiple(new Bitmap(pages + "1.PNG")).Select(x => x.BarcodeFormat + " " + x.Text).OrderBy(x => x).ToArray();
-            Assert.Equal(new[] { "CODE_128 AB-12", "CODE_128 CD-345", "EAN_13 5901234123457" }, found);
+            string[] found = reader.DecodeMultiple(new Bitmap(pdf + ".png")).Select(x => x.BarcodeFormat + " " + x.Text).OrderBy(x => x).ToArray();
+            Assert.Equal(new[] { "CODE_128 AB-12", "CODE_128 CD-345", "CODE_128 EF-6789", "EAN_13 5901234123457" }, found);
         }
             [Fact]
         public void ChartsDrawOneBarPerValueOfTheirRecord()

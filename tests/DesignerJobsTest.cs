@@ -100,6 +100,60 @@ namespace SELTANIA.RReport.Tests
             r.Dispose();
         }
 
+        static bool shows(Bitmap page, Color color)
+        {
+            for (int x = 0; x < page.Width; x++)
+                for (int y = 0; y < page.Height; y++)
+                    if (page.GetPixel(x, y).ToArgb() == color.ToArgb()) return true;
+            return false;
+        }
+
+        [Fact]
+        public void CheckImagesStayThroughSavesAndShowInThePageAndThePdf()
+        {
+            string[] images = { Path.GetTempFileName() + ".png", Path.GetTempFileName() + ".png" };
+            Color[] colors = { Color.Red, Color.Blue };
+            for (int i = 0; i < 2; i++)
+            {
+                Bitmap b = new Bitmap(10, 10);
+                Graphics.FromImage(b).Clear(colors[i]);
+                b.Save(images[i]);
+            }
+            RVReport r = start();
+            foreach (bool value in new[] { true, false })
+            {
+                RVCheck c = (RVCheck)place(r, area(r, "Detail"), "RVCheck", value ? 10 : 200, 5);
+                c.setPropValue(value);
+                c.setPropImage_True(new RImageFile(images[0]));
+                c.setPropImage_False(new RImageFile(images[1]));
+                c.setPropHTML_Image_False("1");
+            }
+            string file = Path.GetTempFileName();
+            r.exportFile(file);
+            string saved = File.ReadAllText(file);
+            for (int i = 0; i < 2; i++)
+            {
+                r.importFile(file);
+                r.exportFile(file);
+            }
+            Assert.Equal(saved, File.ReadAllText(file));
+            r.Dispose();
+
+            Report report = new Report();
+            Assert.True(report.importReport(file));
+            report.disablePrinting(true);
+            string pages = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            report.setImageFile(pages, "PNG");
+            report.prepare();
+            report.printArea(report.getAreaByName("Detail"));
+            report.endReport();
+            string pdf = Path.GetTempFileName();
+            report.exportPDF(pdf);
+            Reports.run("pdftoppm", "-png -r 72 -singlefile " + pdf + " " + pdf);
+            foreach (Bitmap page in new[] { new Bitmap(pages + "1.PNG"), new Bitmap(pdf + ".png") })
+                Assert.True(shows(page, Color.Red) && shows(page, Color.Blue));
+        }
+
         static void mouse(RVObject o, string handler, int x, int y)
         {
             typeof(RVObject).GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(o, new object[] { o, new MouseEventArgs(MouseButtons.Left, 1, x, y, 0) });

@@ -40,6 +40,7 @@ namespace SELTANIA.RReport.Tests
             Report report = runSales(new object[,] { { "Apples", 3.0 }, { "Pears", 4.5 } });
             string pdf = Path.GetTempFileName();
             report.exportPDF(pdf);
+            report.exportPDF(pdf); // a second export to the same file replaces the first
             string text = pdfText(pdf);
             Assert.Contains("Sales of fruit", text);
             Assert.Matches(@"Apples\s+3\s+6", text);

@@ -46,11 +46,11 @@ namespace SELTANIA.RReportVB
 				v="0";
 			 o.WriteLine("VALUE   ="+v);
 			 o.WriteLine("HTMLTRUE="+rObjectField.imageHTMLTrue);
-			 o.WriteLine("HTMLFALS="+rObjectField.imageHTMLFalse+v);
+			 o.WriteLine("HTMLFALS="+rObjectField.imageHTMLFalse);
 			 if (rObjectField.getTrueImage()!=null)
 				o.WriteLine("IMAGTRUE="+rObjectField.getTrueImage().getUrlLocation());
 			 if(rObjectField.getFalseImage()!=null)
-				o.WriteLine("IMAGFALS="+rObjectField.getFalseImage().getUrlLocation()+v);			
+				o.WriteLine("IMAGFALS="+rObjectField.getFalseImage().getUrlLocation());			
 			}
 			catch (Exception e)
 			{

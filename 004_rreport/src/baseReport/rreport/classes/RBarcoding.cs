@@ -29,6 +29,7 @@ namespace SELTANIA.RReport {
             //The image is written only when we update the barcode, we have a variable that detect the paint
             //This decreases the amount of memory used, preventing a lot of images in memory from appearing
             
+            if (Value != null) setruntimeValue(Value);
             if (barcodeImage != null && (barcodeImage.Width != widthpixel || barcodeImage.Height != heightpixel)) barcodeImage = null;
             if (barcodeImage == null) {
                 barcodeImage = new Bitmap(widthpixel, heightpixel);

@@ -66,11 +66,11 @@ namespace SELTANIA.RReport {
         public override void importLine(String key, String val) {
             if (key.CompareTo("HTMLTRUE") == 0) imageHTMLTrue = val;
             if (key.CompareTo("HTMLFALS") == 0) imageHTMLFalse = val;
-            if (key.CompareTo("IMAGETRUE") == 0) {
-                if (val.Length > 0) setTrueImage(new RImageFile(val));
+            if (key.CompareTo("IMAGTRUE") == 0) {
+                if (val.Length > 0) { setTrueImage(new RImageFile(val)); getTrueImage().loadImage(); }
             }
-            if (key.CompareTo("IMAGEFALS") == 0) {
-                if (val.Length > 0) setFalseImage(new RImageFile(val));
+            if (key.CompareTo("IMAGFALS") == 0) {
+                if (val.Length > 0) { setFalseImage(new RImageFile(val)); getFalseImage().loadImage(); }
             }
             if (key.CompareTo("VALUE") == 0) {
                 if (val.CompareTo("1") == 0) setdefaultValue(true);

@@ -13,24 +13,38 @@ namespace SELTANIA.RReport.Tests
         {
             ReportWebControl control = new ReportWebControl { reportFile = file, format = format, pdfFile = pdf };
             StringWriter output = new StringWriter();
-            typeof(ReportWebControl).GetMethod("Render", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { new HtmlTextWriter(output) });
+            // the host runs in the pages' folder, which holds the report's database
+            string start = Directory.GetCurrentDirectory();
+            Directory.SetCurrentDirectory(web);
+            try
+            {
+                typeof(ReportWebControl).GetMethod("Render", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { new HtmlTextWriter(output) });
+            }
+            finally
+            {
+                Directory.SetCurrentDirectory(start);
+            }
             return output.ToString();
         }
 
         [Fact]
-        public void RendersTheReportFileAsHtml()
+        public void RendersTheReportFileAndItsRowsAsHtml()
         {
             string html = render(Path.Combine(web, "report.rep"), "HTML");
             Assert.Contains("<title>Monthly report</title>", html);
             Assert.Contains(">Served by ReportWebControl</DIV>", html);
+            foreach (string row in new[] { ">January</DIV>", ">950.5</DIV>", ">March</DIV>" })
+                Assert.Contains(row, html);
         }
 
         [Fact]
-        public void RendersALinkToThePdfItWrites()
+        public void RendersALinkToThePdfItWritesWithTheRows()
         {
             string pdf = Path.GetTempFileName();
             Assert.Equal("<a href=\"" + pdf + "\">" + pdf + " </a>", render(Path.Combine(web, "report.rep"), "PDF", pdf));
-            Assert.Contains("Served by ReportWebControl", Reports.pdfText(pdf));
+            string text = Reports.pdfText(pdf);
+            Assert.Contains("Served by ReportWebControl", text);
+            Assert.Matches(@"January\s+1200\s+February\s+950.5\s+March\s+1310", text);
         }
 
         [Fact]

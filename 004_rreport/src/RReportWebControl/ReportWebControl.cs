@@ -39,6 +39,10 @@ namespace SELTANIA.RReport{
 			    if(format.ToUpper().CompareTo("PDF")!=0) rep.setDHTMLActive(true);
 				rep.disablePrinting(true);
 				rep.prepare();
+				for(int i=0;i<rep.getAreaCount();i++){
+					RArea a=rep.getAreaAt(i);
+					if((a.getAreaType()==RArea.AREA_DETAIL || a.getAreaType()==RArea.AREA_GROUP_DETAIL) && a.getLinkedArea()==null) rep.printArea(a);
+				}
 				rep.endReport();
 				if(format.ToUpper().CompareTo("PDF")==0){
 					rep.exportPDF(m_pdfFile);

@@ -31,16 +31,13 @@ namespace SELTANIA.RReport.Tests
             Assert.True(report.importReport(file));
             report.disablePrinting(true);
             report.getAreaByName("Detail").setDataSource(new RArraySource(new[] { "sku" }, new object[,] { { "AB-12" }, { "CD-345" }, { "EF-6789" } }));
-            report.prepare();
-            report.printArea(report.getAreaByName("Detail"));
-            report.endReport();
+            Reports.run(report);
             // the pages are drawn again for the PDF: each barcode keeps its record's code
             string pdf = Path.GetTempFileName();
             report.exportPDF(pdf);
-            Reports.run("pdftoppm", "-png -r 216 -singlefile " + pdf + " " + pdf);
             BarcodeReader reader = new BarcodeReader();
             reader.Options.TryHarder = true;
-            string[] found = reader.DecodeMultiple(new Bitmap(pdf + ".png")).Select(x => x.BarcodeFormat + " " + x.Text).OrderBy(x => x).ToArray();
+            string[] found = reader.DecodeMultiple(Reports.pdfPage(pdf, 216)).Select(x => x.BarcodeFormat + " " + x.Text).OrderBy(x => x).ToArray();
             Assert.Equal(new[] { "CODE_128 AB-12", "CODE_128 CD-345", "CODE_128 EF-6789", "EAN_13 5901234123457" }, found);
         }
             [Fact]
@@ -56,9 +53,7 @@ namespace SELTANIA.RReport.Tests
             report.getAreaByName("Detail").setDataSource(new RArraySource(new[] { "x", "y" }, new object[,] { { 1, 4 }, { 3, 2 } }));
             string pages = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
             report.setImageFile(pages, "PNG");
-            report.prepare();
-            report.printArea(report.getAreaByName("Detail"));
-            report.endReport();
+            Reports.run(report);
 
             // the bars: runs of SteelBlue in each column, grouped by chart (their bottom line) and by bar (their height)
             Bitmap page = new Bitmap(pages + "1.PNG");

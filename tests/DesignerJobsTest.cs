@@ -144,13 +144,10 @@ namespace SELTANIA.RReport.Tests
             report.disablePrinting(true);
             string pages = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
             report.setImageFile(pages, "PNG");
-            report.prepare();
-            report.printArea(report.getAreaByName("Detail"));
-            report.endReport();
+            Reports.run(report);
             string pdf = Path.GetTempFileName();
             report.exportPDF(pdf);
-            Reports.run("pdftoppm", "-png -r 72 -singlefile " + pdf + " " + pdf);
-            foreach (Bitmap page in new[] { new Bitmap(pages + "1.PNG"), new Bitmap(pdf + ".png") })
+            foreach (Bitmap page in new[] { new Bitmap(pages + "1.PNG"), Reports.pdfPage(pdf, 72) })
                 Assert.True(shows(page, Color.Red) && shows(page, Color.Blue));
         }
 

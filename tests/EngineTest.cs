@@ -27,9 +27,7 @@ namespace SELTANIA.RReport.Tests
             Assert.True(report.importReport(rep));
             report.disablePrinting(true);
             report.getAreaByName("Detail").setDataSource(new RArraySource(new[] { "name", "amount" }, rows));
-            report.prepare();
-            report.printArea(report.getAreaByName("Detail"));
-            report.endReport();
+            run(report);
             return report;
         }
 
@@ -55,9 +53,7 @@ namespace SELTANIA.RReport.Tests
             Report report = new Report();
             Assert.True(report.importReport(write(new[] { line("PDFFILE", pdf) }, area("", "Detail", RArea.AREA_DETAIL, field("row", "Written row", 0)))));
             report.disablePrinting(true);
-            report.prepare();
-            report.printArea(report.getAreaByName("Detail"));
-            report.endReport();
+            run(report);
             Assert.Contains("Written row", pdfText(pdf));
         }
 

@@ -27,13 +27,6 @@ namespace SELTANIA.RReport.Tests
             return report;
         }
 
-        static void run(Report report)
-        {
-            report.prepare();
-            report.printArea(report.getAreaByName("Detail"));
-            report.endReport();
-        }
-
         [Fact]
         public void CustomPreviewWindowPagesZoomsAndShowsTwoPages()
         {

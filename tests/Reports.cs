@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Drawing;
 using System.IO;
 using Xunit;
 
@@ -50,6 +51,21 @@ namespace SELTANIA.RReport.Tests
             string output = p.StandardOutput.ReadToEnd();
             p.WaitForExit();
             return output;
+        }
+
+        // runs the report with its area Detail
+        internal static void run(Report report)
+        {
+            report.prepare();
+            report.printArea(report.getAreaByName("Detail"));
+            report.endReport();
+        }
+
+        // the PDF's first page as an image of `dpi` dots per inch
+        internal static Bitmap pdfPage(string pdf, int dpi)
+        {
+            run("pdftoppm", "-png -r " + dpi + " -singlefile " + pdf + " " + pdf);
+            return new Bitmap(pdf + ".png");
         }
 
         internal static string pdfText(string pdf)

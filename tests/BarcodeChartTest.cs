@@ -46,7 +46,7 @@ namespace SELTANIA.RReport.Tests
             string data = Path.GetTempFileName();
             File.WriteAllLines(data, new[] { "TITLE=Sales", "VALUES=[a]|[b]" });
             string[] graph = { Reports.line("ROBJECT", "RGraph"), Reports.line("NAME", "chart"), Reports.line("X", 0), Reports.line("Y", 0), Reports.line("WIDTH", 4),
-                Reports.line("HEIGHT", 3), Reports.line("CONSTANT", 0), Reports.line("DATAFILE", data), Reports.line("PARAMS", "a=[x];b=[y]") };
+                Reports.line("HEIGHT", 3), Reports.line("CONSTANT", 0), Reports.line("DATAFILE", data), Reports.line("PARAMS", "note=;a=[x];;b=[y]") };
             Report report = new Report();
             Assert.True(report.importReport(Reports.write(Reports.area("", "Detail", RArea.AREA_DETAIL, graph, Reports.field("x", "", 5, false), Reports.field("y", "", 8, false)))));
             report.disablePrinting(true);

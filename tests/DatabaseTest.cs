@@ -20,7 +20,7 @@ namespace SELTANIA.RReport.Tests
             {
                 c.Open();
                 new OdbcCommand("CREATE TABLE customers(id INTEGER, name TEXT, country TEXT); CREATE TABLE orders(custid INTEGER, item TEXT, amount REAL);" +
-                    "INSERT INTO customers VALUES (1,'Ann','ES'),(2,'Bob','FR'),(3,'Cid','ES');" +
+                    "INSERT INTO customers VALUES (1,'Ann','ES'),(2,'Bob','FR'),(3,'Cid','ES'),(4,'Dee','N''Z');" +
                     "INSERT INTO orders VALUES (1,'pen',2.5),(1,'ink',4),(3,'cup',7),(2,'mug',1);", c).ExecuteNonQuery();
             }
             return connection;
@@ -46,6 +46,38 @@ namespace SELTANIA.RReport.Tests
             string pdf = Path.GetTempFileName();
             report.exportPDF(pdf);
             Assert.Matches(@"^\s*Ann\s+pen\s+ink\s+Cid\s+cup\s+1\s*$", pdfText(pdf));
+
+            // a value with a quote, and a connection class named by the file
+            rep = write(new[] { line("DB", shop()), line("DBCLASS", "System.Data.Odbc.OdbcConnection"), line("DBSOURCE", 1) }, master, detail);
+            report = new Report();
+            Assert.True(report.importReport(rep));
+            Assert.IsType<OdbcConnection>(report.getDBCon());
+            report.disablePrinting(true);
+            report.getAreaByName("Customers").getDataSource().setParameter("country", "N'Z");
+            report.prepare();
+            report.printArea(report.getAreaByName("Customers"));
+            report.endReport();
+            report.exportPDF(pdf);
+            Assert.Matches(@"^\s*Dee\s+1\s*$", pdfText(pdf));
+        }
+
+        [Fact]
+        public void DetailQueryTakesTheMasterValueOfEachType()
+        {
+            RArraySource master = new RArraySource(new[] { "id" }, new object[,] { { 1.0m }, { null }, { DateTime.Today }, { 3.0 } });
+            RDatabaseSource orders = new RDatabaseSource("orders", new OdbcConnection(), shop());
+            orders.setLinkSource(master);
+            orders.setFromFields(new[] { "id" });
+            orders.setToFields(new[] { "custid" });
+            string items = "";
+            master.rsource_start();
+            while (master.rsource_nextRecord())
+            {
+                Assert.True(orders.rsource_start());
+                while (orders.rsource_nextRecord()) items += orders.rsource_getData("item") + " ";
+                orders.rsource_end();
+            }
+            Assert.Equal("pen ink cup ", items);
         }
 
         [Fact]

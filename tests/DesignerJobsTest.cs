@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
 using System.Windows.Forms;
@@ -71,6 +72,27 @@ namespace SELTANIA.RReport.Tests
             Assert.True(((RVRectangle)area(r, "Footer").area.Controls[0]).getPropFill());
             r.Dispose();
         }
+
+        [Fact]
+        public void SaveAndOpenFailuresAreToldAndLeaveNoCurrentFile()
+        {
+            RVReport r = start();
+            string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(file + ".rep");
+            Task<bool> named = typeInto("Save As", file);
+            Task<bool> told = answer("Save report", "Return");
+            menu(r, "itemSave_actionPerformed");
+            Assert.True(named.Result && told.Result);
+            Assert.Equal("", get(r, "currentFileName"));
+            string bad = Path.GetTempFileName();
+            File.WriteAllLines(bad, new[] { "REPORT", "--- END REPORT HEADER---", "AREA", "RVOBJECT=RVNoSuch" });
+            Task<bool> chosen = typeInto("Open", bad);
+            told = answer("Open report", "Return");
+            menu(r, "itemOpen_actionPerformed");
+            Assert.True(chosen.Result && told.Result);
+            Assert.Equal("", get(r, "currentFileName"));
+            r.Dispose();
+        }
             [Fact]
         public void AreasAreInsertedGroupedHiddenAndDeletedByTheirRules()
         {
@@ -95,6 +117,9 @@ namespace SELTANIA.RReport.Tests
             menu(r, "itemHeaderPage_actionPerformed");
             menu(r, "itemFooterReport_actionPerformed");
             Assert.Equal(new[] { "Header", "Detail 1", "Detail", "Page Footer", "Background" }, areaNames(r));
+            r.setSelectedArea(area(r, "Page Footer"));
+            menu(r, "itemNewArea_actionPerformed");
+            Assert.Equal(new[] { "Header", "Detail 1", "Detail", "Detail 3", "Page Footer", "Background" }, areaNames(r));
             menu(r, "itemFooterReport_actionPerformed");
             Assert.Contains("Footer", areaNames(r));
             r.Dispose();
@@ -179,13 +204,40 @@ namespace SELTANIA.RReport.Tests
             menu(r, "itemLeft_actionPerformed");
             Assert.Equal(a.getPropX(), b.getPropX(), 3);
             b.setPropWidth(4);
+            menu(r, "itemRight_actionPerformed");
+            Assert.Equal(a.getPropX() + a.getPropWidth(), b.getPropX() + b.getPropWidth(), 3);
+            b.setPropHeight(2);
+            menu(r, "itemBottom_actionPerformed");
+            Assert.Equal(a.getPropY() + a.getPropHeight(), b.getPropY() + b.getPropHeight(), 3);
             menu(r, "itemNarrower_actionPerformed");
             Assert.Equal(a.getPropWidth(), b.getPropWidth(), 3);
+            ((RVField)a).setPropMax_Chars(5);
+            ((RVField)a).setPropEvaluate(false);
             menu(r, "itemCopy_actionPerformed");
             menu(r, "itempaste_actionPerformed");
             Assert.Equal(4, detail.area.Controls.Count);
+            RVField pasted = detail.area.Controls.OfType<RVField>().First(c => c != a);
+            Assert.Equal(5, pasted.getPropMax_Chars());
+            Assert.False(pasted.getPropEvaluate());
             menu(r, "itemCut_actionPerformed");
             Assert.Equal(2, detail.area.Controls.Count);
+
+            // a drag from the bottom right corner resizes both ways
+            double width = a.getPropWidth(), height = a.getPropHeight();
+            int w = (int)(double)get(a, "wpixels"), h = (int)(double)get(a, "hpixels");
+            mouse(a, "mouseDown", 5, 5);
+            mouse(a, "mouseUp", 5, 5);
+            mouse(a, "mouseMoved", w - 2, h - 2);
+            mouse(a, "mouseDown", w - 2, h - 2);
+            mouse(a, "mouseMoved", w + 18, h + 18);
+            mouse(a, "mouseUp", w + 18, h + 18);
+            Assert.True(a.getPropWidth() > width && a.getPropHeight() > height);
+
+            // a grid finer than a pixel still paints
+            set(settings, "grid", 0.001);
+            Task painted = Task.Run(() => typeof(Control).GetMethod("OnPaint", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(detail.area, new object[] { new PaintEventArgs(Graphics.FromImage(new Bitmap(200, 100)), new Rectangle(0, 0, 200, 100)) }));
+            Assert.True(painted.Wait(30000));
             r.Dispose();
         }
 

@@ -1,4 +1,6 @@
 using System;
+using System.Globalization;
+using System.Threading;
 using SELTANIA.RReport.Exp;
 using Xunit;
 
@@ -21,6 +23,7 @@ namespace SELTANIA.RReport.Tests
             Assert.Equal("x ", eval("=LTRIM(\"  x \")"));
             Assert.Equal("  x", eval("=RTRIM(\"  x \")"));
             Assert.Equal("a1", eval("=\"a\" & 1"));
+            Assert.Contains("\"b", (string)eval("=\"a\\\"b\""));
         }
 
         [Fact]
@@ -36,6 +39,14 @@ namespace SELTANIA.RReport.Tests
             Assert.Equal(3.0, eval("=ROUND(2.6)"));
             Assert.Equal(2.0, eval("=TRUNC(2.6)"));
             Assert.Equal(14.0, eval("=2*(3+4)"));
+            Assert.Equal(3.0, eval("=10-4-3"));
+            Assert.Equal(2.0, eval("=8/2/2"));
+            Assert.Equal(10.0, eval("=2*3+4"));
+            Assert.Equal("a7", eval("=\"a\" & 1+2*3"));
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("es-ES");
+            try { Assert.Equal(5.0, eval("=2.5*2")); }
+            finally { Thread.CurrentThread.CurrentCulture = culture; }
         }
 
         [Fact]

@@ -79,6 +79,32 @@ namespace SELTANIA.RReport.Tests
             Assert.True(shown.Result);
         }
 
+        [Fact]
+        public void ControlPaintsBeforeAReportIsPreparedAndRunsAgainAfterACancelledPrint()
+        {
+            Exception error = null;
+            ThreadExceptionEventHandler caught = (s, e) => error = e.Exception;
+            Application.ThreadException += caught;
+            Report report = rows(2, false);
+            Form form = new Form();
+            form.Controls.Add(report);
+            form.Show();
+            form.Refresh();
+            Application.DoEvents();
+            Application.ThreadException -= caught;
+            Assert.Null(error);
+
+            Task<bool> cancel = answer("Print", "Escape");
+            run(report);
+            Assert.True(cancel.Result);
+            report.disablePrinting(true);
+            run(report);
+            string pdf = Path.GetTempFileName();
+            report.exportPDF(pdf);
+            Assert.Contains("Row 1", pdfText(pdf));
+            form.Close();
+        }
+
         static string[] printed()
         {
             string dir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "PDF");

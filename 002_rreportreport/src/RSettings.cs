@@ -91,6 +91,7 @@ namespace SELTANIA.RReportVB
             catch (Exception e)
             {
                 Console.WriteLine("Error converting " + txtGrid.Text + ": " + e.Message);
+                MessageBox.Show("Error converting " + txtGrid.Text + ": " + e.Message, "Settings", MessageBoxButtons.OK, MessageBoxIcon.Hand);
             }
             alignToGrid = chkAlign.Checked;
             saveSettings();
@@ -137,6 +138,7 @@ namespace SELTANIA.RReportVB
             catch (Exception e)
             {
                 Console.WriteLine("Error saving settings: " + e.Message);
+                MessageBox.Show("Error saving settings: " + e.Message, "Settings", MessageBoxButtons.OK, MessageBoxIcon.Hand);
             }
         }
     }

@@ -112,6 +112,7 @@ namespace SELTANIA.RReportVB
 			catch (Exception e)
 			{
 				Console.WriteLine("Error exporting RVbarcode "+robject.name+" "+e.Message);
+				throw;
 			}
 		}
 		internal override void cloneFields(RVObject copy)

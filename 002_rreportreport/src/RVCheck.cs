@@ -55,6 +55,7 @@ namespace SELTANIA.RReportVB
 			catch (Exception e)
 			{
 				Console.WriteLine("Error exporting RVCheck "+robject.name+" "+e.Message);
+				throw;
 			}					
 		}
 		internal override void cloneFields(RVObject copy)

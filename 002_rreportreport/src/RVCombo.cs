@@ -65,6 +65,7 @@ namespace SELTANIA.RReportVB
 			catch(Exception e)
 			{
 				Console.WriteLine("Error exporting RVCombo "+robject.name+" "+e.Message);
+				throw;
 			}			
 		}
 		internal override void cloneFields(RVObject copy)

@@ -74,6 +74,7 @@ namespace SELTANIA.RReportVB
 			catch (Exception e)
 			{
 				Console.WriteLine("Error exporting RVField "+robject.name+" "+e.Message);
+				throw;
 			}			
 		}
 		internal override void cloneFields(RVObject copy)
@@ -90,6 +91,8 @@ namespace SELTANIA.RReportVB
 			f.rObjectField.multiLine=rObjectField.multiLine;
 			f.rObjectField.rotation=rObjectField.rotation;
 			f.rObjectField.totalFunctionsScope=rObjectField.totalFunctionsScope;
+			f.rObjectField.maxChars=rObjectField.maxChars;
+			f.rObjectField.evaluateExpression=rObjectField.evaluateExpression;
 		}
 		/// <summary>
 		/// Redefino evento OnPaintBackground

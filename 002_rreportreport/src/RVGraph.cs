@@ -71,6 +71,7 @@ namespace SELTANIA.RReportVB
 			catch (Exception e)
 			{
 				Console.WriteLine("Error exporting RVGraph "+robject.name+" "+e.Message);
+				throw;
 			}			
 		}
 		internal override void cloneFields(RVObject copy)

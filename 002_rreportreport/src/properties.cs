@@ -264,6 +264,7 @@ namespace SELTANIA.RReportVB
                 catch (Exception exception)
                 {
                     Console.WriteLine("Error converting " + textfield.Text + ": " + exception.Message);
+                    return;
                 }
                 try
                 {
@@ -417,7 +418,10 @@ namespace SELTANIA.RReportVB
                 areaType = areaPanel.area.runtimeArea.getAreaType();
             }
             Text = "Properties";
+            Control[] removed = new Control[fieldsArea.Controls.Count];
+            fieldsArea.Controls.CopyTo(removed, 0);
             fieldsArea.Controls.Clear();
+            foreach (Control c in removed) c.Dispose();
             components.Clear();
             methodsREAD.Clear();
             int top = 0;

@@ -51,6 +51,7 @@ namespace SELTANIA.RReport {
     chart.setSize(widthpixel,heightpixel);
     System.Drawing.Graphics offScreen = System.Drawing.Graphics.FromImage (chartImage);
     chart.paint(offScreen);
+    offScreen.Dispose();
    };
    
    

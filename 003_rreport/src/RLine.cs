@@ -69,6 +69,7 @@ using System.Drawing.Drawing2D;
              }
              g.CompositingMode = saveComposite;  
             }    
+            pen.Dispose();
    }
    
    /** function to superimpose lines with patterns */
@@ -78,6 +79,7 @@ using System.Drawing.Drawing2D;
       pen.DashStyle=DashStyle.Dash;
      else if (Style.getType() == RLineStyle.LINE_DOTS) 
       pen.DashStyle=DashStyle.Dot;
+     pen.Dispose();
      
      if (Style.getType() == RLineStyle.LINE_NORMAL ) { 
       drawSimpleLine(g,x1,y1,x2,y2);

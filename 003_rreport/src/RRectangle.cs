@@ -14,11 +14,13 @@ namespace SELTANIA.RReport {
    
   override public void print(Graphics g,double px,double py,object Value) {  
     if (fill) {
-     g.FillRectangle( new SolidBrush(fillColor), new Rectangle((int) px,(int)py,(int) widthpixel-1,(int) heightpixel -1));
+     using (SolidBrush brush = new SolidBrush(fillColor))
+      g.FillRectangle( brush, new Rectangle((int) px,(int)py,(int) widthpixel-1,(int) heightpixel -1));
     };
     
     if (Style==null) return;    
-    g.DrawRectangle( new Pen(Style.Color), new Rectangle((int) px,(int)py,(int) widthpixel-1,(int) heightpixel -1));
+    using (Pen pen = new Pen(Style.Color))
+     g.DrawRectangle( pen, new Rectangle((int) px,(int)py,(int) widthpixel-1,(int) heightpixel -1));
    }
 
 

@@ -54,7 +54,7 @@ namespace SELTANIA.RReportVB
 			if(bufImage==null) {
 				bufImage=new Bitmap(this.Size.Width, this.Size.Height);
 			} else {
-				if(this.Size.Height!=bufImage.Height || this.Size.Width!=bufImage.Width) bufImage=null;
+				if(this.Size.Height!=bufImage.Height || this.Size.Width!=bufImage.Width) { bufImage.Dispose(); bufImage=null; }
 			} 
 			if(bufImage==null) bufImage=new Bitmap(this.Size.Width, this.Size.Height);
 			g1=Graphics.FromImage(bufImage);
@@ -62,18 +62,19 @@ namespace SELTANIA.RReportVB
 			region1 = g2.Clip;
 			g1.Clip=region1;
 			
-			g1.FillRectangle(new SolidBrush(runtimeArea.getBackground()),new Rectangle(0,0,this.Size.Width, this.Size.Height));
+			using(SolidBrush background=new SolidBrush(runtimeArea.getBackground()))
+				g1.FillRectangle(background,new Rectangle(0,0,this.Size.Width, this.Size.Height));
 			gridPixels=1;
 			if(report.settingsForm.getGrid()>0) {
 				//draw the grid
-				gridPixels=(int)(report.settingsForm.getGrid()*report.getPropResolution());
+				gridPixels=Math.Max(1,(int)(report.settingsForm.getGrid()*report.getPropResolution()));
 				int incx=gridPixels,x=incx,y=incx,incy=incx;
 				for(x=incx;x<this.Size.Width;x+=incx) {
-					g1.DrawLine(new Pen(Color.LightGray),x,0,
+					g1.DrawLine(Pens.LightGray,x,0,
 						x,this.Size.Height);
 				}
 				for(y=incy;y<this.Size.Height;y+=incy) {
-					g1.DrawLine(new Pen(Color.LightGray),0,y,
+					g1.DrawLine(Pens.LightGray,0,y,
 						this.Size.Width,y);
 				}
 			}
@@ -94,10 +95,12 @@ namespace SELTANIA.RReportVB
 					y2=startYDragging;
 					y1=endYDragging;
 				}
-				g1.DrawRectangle(new Pen(Color.Red),new Rectangle(x1,y1,x2-x1,y2-y1));
+				g1.DrawRectangle(Pens.Red,new Rectangle(x1,y1,x2-x1,y2-y1));
 			} 
 			
 			g2.DrawImage(bufImage,0,0);
+			g1.Dispose();
+			region1.Dispose();
 		}
 		public void addObject(RVObject rv) {
 			rv.area=this;
@@ -219,16 +222,16 @@ namespace SELTANIA.RReportVB
 						if(xpixels > rv.xpixels) xpixels=rv.xpixels;
 					}
 					if(align.CompareTo("RIGHT")==0) {
-						if(xpixels==-999) xpixels=rv.xpixels;
-						if(xpixels < rv.xpixels) xpixels=rv.xpixels;
+						if(xpixels==-999) xpixels=rv.xpixels+rv.wpixels;
+						if(xpixels < rv.xpixels+rv.wpixels) xpixels=rv.xpixels+rv.wpixels;
 					}
 					if(align.CompareTo("TOP")==0) {
 						if(ypixels==-999) ypixels=rv.ypixels;
 						if(ypixels > rv.ypixels) ypixels=rv.ypixels;
 					}
 					if(align.CompareTo("BOTTOM")==0) {
-						if(ypixels==-999) ypixels=rv.ypixels;
-						if(ypixels < rv.ypixels) ypixels=rv.ypixels;
+						if(ypixels==-999) ypixels=rv.ypixels+rv.hpixels;
+						if(ypixels < rv.ypixels+rv.hpixels) ypixels=rv.ypixels+rv.hpixels;
 					}
 				}				
 			}
@@ -236,9 +239,9 @@ namespace SELTANIA.RReportVB
 				RVObject rv=((RVObject)objects.elementAt(i));
 				if(rv.selected) {
 					if(align.CompareTo("LEFT")==0) rv.xpixels=xpixels;
-					if(align.CompareTo("RIGHT")==0) rv.xpixels=xpixels;
+					if(align.CompareTo("RIGHT")==0) rv.xpixels=xpixels-rv.wpixels;
 					if(align.CompareTo("TOP")==0) rv.ypixels=ypixels;
-					if(align.CompareTo("BOTTOM")==0) rv.ypixels=ypixels;
+					if(align.CompareTo("BOTTOM")==0) rv.ypixels=ypixels-rv.hpixels;
 					rv.updateCM();
 				}				
 			}
@@ -419,6 +422,7 @@ namespace SELTANIA.RReportVB
 				}
 			}catch(Exception e) {
 				Console.WriteLine("Error exporting area "+this.Name+": "+e.Message);
+				throw;
 			}
 		}
 	}

@@ -559,6 +559,7 @@ namespace SELTANIA.RReportVB
 			catch (Exception ex)
 			{
 				Console.WriteLine("Error: "+ex.Message);
+				throw;
 			}
 		}
 

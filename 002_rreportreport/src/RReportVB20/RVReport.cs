@@ -373,7 +373,7 @@ public RVReport() {
    this.createLastFilesMenu();
   this.ResumeLayout(false);
   System.Threading.Thread.Sleep(1000);
-  RVReport.splash.Close();
+  if (RVReport.splash.IsHandleCreated) RVReport.splash.Invoke(new MethodInvoker(RVReport.splash.Close)); else RVReport.splash.Close();
 	WindowState = System.Windows.Forms.FormWindowState.Normal;
 	this.Show();
 	this.Activate();
@@ -509,7 +509,7 @@ public RVAreaPanel getbackArea(){
 private RVAreaPanel createNewArea(double h){
 RVAreaPanel pan = new RVAreaPanel();
 int w = this.getReportWidthPixels();
-int hp = (int)h*this.report.getResolution();
+int hp = (int)(h*this.report.getResolution());
       pan.area.report=this;
       pan.Size=new Size(w,hp);
       pan.setPropHeight(h);
@@ -641,8 +641,9 @@ void itemSaveAs_actionPerformed (Object sender, EventArgs e){
         n= n+ ".rep";
      }
      this.Cursor = Cursors.WaitCursor;
-     this.exportFile(f);
+     bool saved = this.exportFile(f);
      this.Cursor = Cursors.Default;
+     if (!saved) return;
      this.currentFileName=n;
      this.currentDirName=file.DirectoryName;
      this.addLastReport(f);
@@ -656,10 +657,10 @@ void itemOpen_actionPerformed (Object sender, EventArgs e){
      if(file.Exists){
         this.Cursor = Cursors.Default;
         this.closeDB();
-        this.importFile(file.FullName);
-        this.currentFileName=file.Name;
+        bool loaded = this.importFile(file.FullName);
+        this.currentFileName=loaded ? file.Name : "";
         this.currentDirName=file.DirectoryName;
-        this.addLastReport(file.FullName);
+        if (loaded) this.addLastReport(file.FullName);
         this.settingsForm.workingDirectory = this.currentDirName;
         this.Cursor = Cursors.Default;
         this.setPropWidth(this.report.mPageWidthCM);
@@ -892,6 +893,8 @@ void itemNewArea_actionPerformed (Object sender, EventArgs e){
    }
    if (lastPan==footerArea || lastPan==footerPageArea || lastPan==backArea){
         lastPan=footerArea;
+        if (!areas.Contains(lastPan)) lastPan=footerPageArea;
+        if (!areas.Contains(lastPan)) lastPan=null;
    }
    RVAreaPanel pan = new RVAreaPanel();
    pan.setPropName("Detail "+areaNameCounter);
@@ -1438,7 +1441,7 @@ return res;
  * Load a file in the given format
  */
 
-public void importFile(String f){
+public bool importFile(String f){
   this.report = new Report(28);
   this.report.setDBString("");
   this.report.setDBConProvider("");
@@ -1451,10 +1454,12 @@ public void importFile(String f){
   String val="";
   RVAreaPanel newArea=null;
   RVObject newRVObject=null;
+  StreamReader mybuf=null;
+  bool loaded=true;
 
   try{
 
-      StreamReader mybuf = new StreamReader(f);
+      mybuf = new StreamReader(f);
       if (this.selectedArea!=null) this.selectedArea.area.deSelect();
       this.selectedArea =null;
       while((line = mybuf.ReadLine())!=null){
@@ -1533,18 +1538,23 @@ public void importFile(String f){
       mybuf.Close();
   }catch(Exception e){
     Console.WriteLine("Error importing file "+e.Message+" ("+par+"="+val+")");
+    if (mybuf!=null) mybuf.Close();
+    System.Windows.Forms.MessageBox.Show("Error loading "+f+": "+e.Message,"Open report",System.Windows.Forms.MessageBoxButtons.OK,System.Windows.Forms.MessageBoxIcon.Hand);
+    loaded=false;
   }
   this.updateAreas();
+  return loaded;
 }
 
 /*
  * Saves the report to the given file
  */
-public void exportFile(String f){
+public bool exportFile(String f){
 int i;
+  StreamWriter rep=null;
   // Export report properties
   try{
-  StreamWriter rep = new StreamWriter(f);
+  rep = new StreamWriter(f);
 
   rep.WriteLine("REPORT");
   rep.WriteLine("NAME    ="+this.name);
@@ -1611,7 +1621,11 @@ int i;
   rep.Close();
   }catch(Exception e){
            Console.WriteLine("Error exporting report: "+e.Message);
+           if (rep!=null) try{ rep.Close(); }catch(Exception){}
+           System.Windows.Forms.MessageBox.Show("Error saving "+f+": "+e.Message,"Save report",System.Windows.Forms.MessageBoxButtons.OK,System.Windows.Forms.MessageBoxIcon.Hand);
+           return false;
   }
+  return true;
 }
 
 private void itemPreviewCustom_actionPerformed (Object sender, EventArgs e){
@@ -1882,10 +1896,10 @@ void itemFile_actionPerformed (Object sender, System.EventArgs e){
 RMenuItem item = (RMenuItem)sender;
 String fileName = item.UserData.Substring(4);
 FileInfo file=null;
-   this.importFile(fileName);
-   this.addLastReport(fileName);
+   bool loaded = this.importFile(fileName);
+   if (loaded) this.addLastReport(fileName);
    file = new FileInfo(fileName);
-   this.currentFileName=file.Name;
+   this.currentFileName=loaded ? file.Name : "";
    this.currentDirName=file.DirectoryName;
 }
 
@@ -1907,6 +1921,8 @@ void itemGroup_actionPerformed (Object sender, EventArgs e){
    }
    if (lastPan==footerArea || lastPan==footerPageArea || lastPan==backArea){
         lastPan=footerArea;
+        if (!areas.Contains(lastPan)) lastPan=footerPageArea;
+        if (!areas.Contains(lastPan)) lastPan=null;
    }
    RVAreaPanel pan = new RVAreaPanel();
    pan.setPropName("Group "+areaNameCounter+" detail");

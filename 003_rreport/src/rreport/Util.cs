@@ -130,12 +130,17 @@ namespace SELTANIA.RReport
                 return res;
 
             int nl = linies.GetLength(0);
+            int width = 0;
+            for (int i = 0; i < nl; i++)
+                if (convertList(linies[i], separator2) != null)
+                    width = Math.Max(width, convertList(linies[i], separator2).GetLength(0));
+            res = new String[nl, width];
             for (int i = 0; i < nl; i++)
             {
                 String linia = linies[i];
                 String[] fields = convertList(linia, separator2);
-                if (i == 0)
-                    res=new String [nl,fields.GetLength(0)];
+                if (fields == null)
+                    fields = new String[] { "" };
 
                 int cf = 0;
                 for (int j = 0; j < fields.GetLength(0); j++)

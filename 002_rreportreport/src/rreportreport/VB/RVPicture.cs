@@ -34,6 +34,7 @@ namespace SELTANIA.RReportVB {
 				else o.WriteLine("SCALE   =0");
 			} catch (System.Exception e) {
 				System.Console.WriteLine("Error exporting RVPicture " + robject.name + " " + e.Message);
+				throw;
 			}
 		}
 

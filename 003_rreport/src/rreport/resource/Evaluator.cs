@@ -167,7 +167,7 @@ namespace SELTANIA.RReport.Exp
 					    last_quote = true;
 				    if (last_quote_at_this_point)
 					    last_quote = false;
-				    if ((c == '\"' && !last_quote) || endoftext)
+				    if ((c == '\"' && !last_quote_at_this_point) || endoftext)
 				    {
 					    string_mode = false;
 					    values[counter]=t;
@@ -331,6 +331,23 @@ namespace SELTANIA.RReport.Exp
 
         protected Object parse_E()
 	    {
+		    return parse_E(0);
+	    }
+
+	    // the operators that bind tighter come first; those of one priority run from left to right
+	    private int priority(String oper)
+	    {
+		    if (oper.Equals("^"))
+			    return 3;
+		    if ("*/\\%".IndexOf(oper) >= 0)
+			    return 2;
+		    if (oper.Equals("+") || oper.Equals("-"))
+			    return 1;
+		    return 0;
+	    }
+
+        protected Object parse_E(int minPriority)
+	    {
 		    Object parm1="";
 		    if (currentItem == T_BRACKET_OPEN)
 		    {
@@ -351,6 +368,9 @@ namespace SELTANIA.RReport.Exp
 		    else if (currentItem == T_NUMBER)
 		    {
 			    parm1 = currentValue;
+			    double number;
+			    if (Double.TryParse(currentValue, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out number))
+				    parm1 = number;
 		    } 
 		    else if (currentItem == T_FIELD)
 		    {
@@ -370,6 +390,29 @@ namespace SELTANIA.RReport.Exp
 
 		    next();
 
+		    while (currentItem == T_OPERATOR && priority(currentValue) >= minPriority)
+		    {
+			    String pOper = currentValue;
+			    next();
+			    if (currentItem == T_END)
+			    {
+				    errorMessage = "Unexpected end of expression";
+				    return "";
+			    }
+
+			    Object parm2 = parse_E(priority(pOper) + 1);
+			    if (errorMessage.Length > 0)
+				    return "";
+
+			    if (onlyCheck)
+				    continue;
+
+                Object[] op=new Object[2];
+			    op[0]=parm1;
+			    op[1]=parm2;
+                parm1=runFunction(pOper,op);
+		    }
+
 		    if (currentItem == T_END)
 			    return parm1;
 
@@ -384,26 +427,7 @@ namespace SELTANIA.RReport.Exp
 			    errorMessage="Missing operator";
 			    return "";
 		    }
-		    String pOper = currentValue;
-		    next();
-		    if (currentItem == T_END)
-		    {
-			    errorMessage = "Unexpected end of expression";
-			    return "";
-		    }
-
-		    Object parm2 = parse_E();
-		    if (errorMessage.Length > 0)
-			    return "";
-
-		    if (onlyCheck)
-			    return "";
-
-            Object[] op=new Object[2];
-		    op[0]=parm1;
-		    op[1]=parm2;
-            Object ret=runFunction(pOper,op);
-		    return ret;
+		    return parm1;
 	    }
 
 	    private String tostring(Object o)
@@ -639,6 +663,7 @@ namespace SELTANIA.RReport.Exp
 			    s = f;
 
 		    Double ret=0.0;
+		    int count=0;
 		    Vector v = null;
 
             if (totalFunctionsScope == RField.TOTAL_DEFAULT &&
@@ -712,13 +737,11 @@ namespace SELTANIA.RReport.Exp
 				    if (functionName.ToUpper().CompareTo("AVG") == 0)
 				    {
 					    ret += n;
-					    if (i == v.size() - 1)
-						    ret /= v.size();
 				    }
 
 				    if (functionName.ToUpper().CompareTo("MAX") == 0)
 				    {
-					    if (i == 0)
+					    if (count == 0)
 						    ret = n;
 					    if (ret < n)
 						    ret = n;
@@ -726,13 +749,16 @@ namespace SELTANIA.RReport.Exp
 
 				    if (functionName.ToUpper().CompareTo("MIN") == 0)
 				    {
-					    if (i == 0)
+					    if (count == 0)
 						    ret = n;
 					    if (ret > n)
 						    ret = n;
 				    }
+				    count++;
 			    }
 		    }
+		    if (functionName.ToUpper().CompareTo("AVG") == 0 && count > 0)
+			    ret /= count;
 		    return (double)ret;
 	    }
 

@@ -56,7 +56,7 @@ namespace SELTANIA.RReport {
             if (Values[i] is String)
             {
                 String svalue1 = (String)Values[i];
-                int height0=(int) g.MeasureString(svalue1,KeyFontType).Height;
+                int height0=(int) g.MeasureString(svalue1,FontType).Height;
                 int width0 = (int)g.MeasureString(svalue1, FontType).Width + keyWidth;
                 int vspace = 0;
                 if (heightpixel < height0) heightpixel = height0;
@@ -73,9 +73,11 @@ namespace SELTANIA.RReport {
                 if (heightpixel < keyHeight) heightpixel = keyHeight;
                 if (printKey)
                 {
-                    g.DrawString(Values1, KeyFontType, new SolidBrush(KeyFontColor), (int)px + hspace, (int)py-vspace);
+                    using (SolidBrush keyBrush = new SolidBrush(KeyFontColor))
+                        g.DrawString(Values1, KeyFontType, keyBrush, (int)px + hspace, (int)py+vspace);
                 }
-                g.DrawString(svalue1, FontType,new SolidBrush(FontColor), (int)px +  keyWidth+hspace, (int)py - vspace);
+                using (SolidBrush brush = new SolidBrush(FontColor))
+                    g.DrawString(svalue1, FontType, brush, (int)px +  keyWidth+hspace, (int)py + vspace);
             }
         
             if (Values[i] is Image || Values[i] is RImageFile) {
@@ -89,7 +91,8 @@ namespace SELTANIA.RReport {
 
                 if (printKey)
                 {
-                    g.DrawString(Values1, KeyFontType, new SolidBrush(KeyFontColor), (int)px, (int)py);
+                    using (SolidBrush keyBrush = new SolidBrush(KeyFontColor))
+                        g.DrawString(Values1, KeyFontType, keyBrush, (int)px, (int)py);
                 }
 
 

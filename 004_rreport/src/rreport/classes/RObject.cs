@@ -105,6 +105,7 @@ namespace SELTANIA.RReport {
             String c =Convert.ToString( fc.ToArgb() & 0xFFFFFF,16);
             if (c.Length > 6)
                 c = c.Substring(c.Length - 6);
+            c = c.PadLeft(6, '0');
             c = "#"+c.ToUpper();
             if (fc.Equals(Color.Green))
                 return "#008000";
@@ -123,7 +124,7 @@ namespace SELTANIA.RReport {
             if (fc.Equals(Color.Orange))
                 return "#FF8000";
             if (fc.Equals(Color.Pink))
-                return "#FF00FF";
+                return "#FFC0CB";
             if (fc.Equals(Color.Cyan))
                 return "#00FFFF";
             if (fc.Equals(Color.White))

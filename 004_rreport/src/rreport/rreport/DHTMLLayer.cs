@@ -382,6 +382,7 @@ namespace SELTANIA.RReport
       private String getImageHTMLUrl(String prefix, String file){
       
           if( file.ToUpper().StartsWith("HTTP://") ) return file;
+          if( file.ToUpper().StartsWith("HTTPS://") ) return file;
           if( file.ToUpper().StartsWith("/") ) return file;
           if( file.ToUpper().StartsWith("\\") ) return file;
       

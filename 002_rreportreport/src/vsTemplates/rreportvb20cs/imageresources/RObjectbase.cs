@@ -245,17 +245,20 @@ namespace SELTANIA.RReportVB {
     Size=new Size(w, h);
 
     if (drawBorder)
-    g.DrawRectangle(new Pen(Color.DarkGray), new Rectangle(0, 0, (w-1), (h-1)));
+    using (Pen border = new Pen(Color.DarkGray))
+    g.DrawRectangle(border, new Rectangle(0, 0, (w-1), (h-1)));
 
     if (drawName)
-     g.DrawString(robject.name, new Font(new System.Drawing.FontFamily("Arial"), 11), new SolidBrush(Color.Black), selectRec, 2);
+     using (FontFamily family = new System.Drawing.FontFamily("Arial"))
+     using (Font nameFont = new Font(family, 11))
+     g.DrawString(robject.name, nameFont, Brushes.Black, selectRec, 2);
     
     if (selected) {  // draw the 4 boxes
       int sel=selectRec;
-      g.FillRectangle( new SolidBrush(Color.Black),      new Rectangle(0, 0, sel, sel));
-      g.FillRectangle( new SolidBrush(Color.Black),      new Rectangle((w-sel), 0, sel, sel));
-      g.FillRectangle( new SolidBrush(Color.Black),      new Rectangle(0, (h-sel), sel, sel));
-      g.FillRectangle( new SolidBrush(Color.Black),      new Rectangle(w-sel, h-sel, sel, sel));
+      g.FillRectangle( Brushes.Black,      new Rectangle(0, 0, sel, sel));
+      g.FillRectangle( Brushes.Black,      new Rectangle((w-sel), 0, sel, sel));
+      g.FillRectangle( Brushes.Black,      new Rectangle(0, (h-sel), sel, sel));
+      g.FillRectangle( Brushes.Black,      new Rectangle(w-sel, h-sel, sel, sel));
     } // if selected
     } //onPaint
 
@@ -315,12 +318,12 @@ namespace SELTANIA.RReportVB {
         Cursor=Cursors.SizeWE;
         startResizing=true;
         } // size in both x and y
-        if (x>(wpixels-selectRec)) {    // set to the width
+        else if (x>(wpixels-selectRec)) {    // set to the width
         Cursor=Cursors.SizeWE;
         startResizing=true;
         resizeIncy=false;
         }
-        if (y>(hpixels-selectRec)) {  // set to the height
+        else if (y>(hpixels-selectRec)) {  // set to the height
         Cursor=Cursors.SizeNS;
         startResizing=true;
         resizeIncx=false;
@@ -556,7 +559,7 @@ o.WriteLine("ACTION  ="+sb);
 o.WriteLine("TOOLTIP ="+robject.tooltip);
 o.WriteLine("HTMLLINK="+robject.DHTMLLink);
 
-}catch (Exception e) { System.Console.WriteLine("Error exporting object "+robject.name+" "+e.Message);}
+}catch (Exception e) { System.Console.WriteLine("Error exporting object "+robject.name+" "+e.Message); throw;}
 
 } //export
 

@@ -30,7 +30,7 @@ namespace SELTANIA.RReport {
             //This decreases the amount of memory used, preventing a lot of images in memory from appearing
             
             if (Value != null) setruntimeValue(Value);
-            if (barcodeImage != null && (barcodeImage.Width != widthpixel || barcodeImage.Height != heightpixel)) barcodeImage = null;
+            if (barcodeImage != null && (barcodeImage.Width != widthpixel || barcodeImage.Height != heightpixel)) { barcodeImage.Dispose(); barcodeImage = null; }
             if (barcodeImage == null) {
                 barcodeImage = new Bitmap(widthpixel, heightpixel);
                 paint = true;
@@ -39,8 +39,10 @@ namespace SELTANIA.RReport {
                barcode.setSize(widthpixel, heightpixel);
                 Graphics gb;
                 gb = Graphics.FromImage(barcodeImage);
-                gb.FillRectangle(new SolidBrush(barcode.BarBackColor), 0, 0, widthpixel, heightpixel);
+                using (SolidBrush back = new SolidBrush(barcode.BarBackColor))
+                    gb.FillRectangle(back, 0, 0, widthpixel, heightpixel);
                 barcode.paintBarcode(gb);
+                gb.Dispose();
                 paint = false;
             }
             g.DrawImage(barcodeImage, (int)px, (int)py);
@@ -55,6 +57,8 @@ namespace SELTANIA.RReport {
                 aux = ""+(int)Value;
             if (Value is double)
                 aux = "" + (double)Value;
+            if (aux.Length == 0 && Value != null)
+                aux = Value.ToString();
 
                 //print Aux to the barcode buffer
                 if (barcode.Code.CompareTo(aux) != 0) paint = true;

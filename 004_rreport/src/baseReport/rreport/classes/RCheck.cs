@@ -26,6 +26,7 @@ namespace SELTANIA.RReport {
 
 
         public RCheck(RImageFile TrueImage, RImageFile FalseImage) {
+            constant = false;
             String[] pKeys = { "0", "1" };
             Object[] pValue = {FalseImage, TrueImage };
             paKeys = pKeys;

@@ -67,7 +67,7 @@ namespace SELTANIA.RReport {
 		Color mPageBackground=Color.White;
 		string dbString="";
 		string dbConProvider="";
-		string dbConClass="System.Data.OleDb.OleDbConnection";
+		string dbConClass="";
 		string dbConAssembly="";
 		
 		bool reportStarted=false;
@@ -783,6 +783,7 @@ class RPreview : Panel {
 
 		Graphics tmpGraphics=Graphics.FromImage(tmpImage);
 		tmpGraphics.Clear(Color.LightGray);
+		if (report.page1==null || report.pageImage1==null) { g.DrawImage(tmpImage, 0, 0); return; }
 
 		double scale=report.currentSeveralPagesScale;
 		if (report.showPages==1) scale=report.currentScale;
@@ -1828,6 +1829,7 @@ public bool prepare() {
 	areaRepetitionId=0;
 	Pages.removeAllElements();
 	reportStarted=false;
+	printingCancelled=false;
 	currentPageNumber=0;
 	pageSubCounter=0;
 	currentScale=1.0;

@@ -30,6 +30,7 @@ namespace SELTANIA.RReport
             catch (Exception e)
             {
                 System.Console.WriteLine("Error creating PDF : " + e.Message);
+                throw;
             }
         }
         public PDFLayer() 
@@ -331,12 +332,12 @@ namespace SELTANIA.RReport
 
                     string s = (string)RCo.Values[j];
                     BaseFont f = getFont(RCo.FontType);
-                    longitud = f.getWidth(s) / 1;
+                    longitud = f.getWidth(s) * (int)RCo.FontType.Size / 1000;
 
                     if (RCo.printKey)
                     {
                         BaseFont f1 = getFont(RCo.KeyFontType);
-                        colonWidth = f1.getWidth(val) / 1;
+                        colonWidth = f1.getWidth(val) * (int)RCo.KeyFontType.Size / 1000;
                         contentByte.beginText();
                         contentByte.setColorStroke(convertColor(RCo.KeyFontColor));
                         contentByte.setColorFill(convertColor(RCo.KeyFontColor));
@@ -372,7 +373,7 @@ namespace SELTANIA.RReport
                     if (RCo.printKey)
                     {
                         BaseFont f1 = getFont(RCo.KeyFontType);
-                        colonWidth = f1.getWidth(val) / 1;
+                        colonWidth = f1.getWidth(val) * (int)RCo.KeyFontType.Size / 1000;
                         contentByte.beginText();
                         contentByte.setColorStroke(convertColor(RCo.KeyFontColor));
                         contentByte.setColorFill(convertColor(RCo.KeyFontColor));
@@ -383,7 +384,7 @@ namespace SELTANIA.RReport
 
                     if (im != null)
                     {
-                        im.setAbsolutePosition((int)px + colonWidth, (int)py);
+                        im.setAbsolutePosition((int)px + colonWidth, (int)py - RCo.heightpixel);
                         PDFDocument.add(im);
                     }
                 }

@@ -29,6 +29,7 @@ namespace SELTANIA.RReport
 		internal int paramCount = 0;
 		public bool promptForParameters = false;
 		public bool allowParameters = true; //for disabling Parameters
+		private System.Collections.ArrayList boundParameters = new System.Collections.ArrayList();
 		
 		public RDatabaseSource(System.String sql, System.Data.IDbConnection c, System.String conString)
 		{
@@ -105,14 +106,33 @@ namespace SELTANIA.RReport
 				int resume = next + 1;
 				if (currentvalue != null)
 				{
-					s = s.Substring(0, (prev) - (0)) + currentvalue + s.Substring(next + 1);
-					resume = prev + currentvalue.Length;
+					// a parameter of the command, with the quotes that enclose the name; inside a longer text, the text's own quoting
+					int from = prev, to = next + 1;
+					System.String mark = currentvalue.Replace("'", "''");
+					bool inText = s.Substring(0, prev).Split('\'').Length % 2 == 0;
+					if (inText && to < s.Length && s[prev - 1] == '\'' && s[to] == '\'') { from--; to++; inText = false; }
+					if (!inText) mark = addParameter(currentvalue);
+					s = s.Substring(0, from) + mark + s.Substring(to);
+					resume = from + mark.Length;
 				}
 				prev = s.IndexOf("[%", resume);
 				next = s.IndexOf("]", resume);
 			}
 			
 			return s;
+		}
+		
+		// binds the value to the command and returns its place in the SQL text
+		private System.String addParameter(System.Object value)
+		{
+			IDbDataParameter p = st.CreateParameter();
+			p.ParameterName = "p" + st.Parameters.Count;
+			p.Value = value == null ? System.DBNull.Value : value;
+			st.Parameters.Add(p);
+			boundParameters.Add(p);
+			if (st is System.Data.Odbc.OdbcCommand || st is System.Data.OleDb.OleDbCommand)
+				return "?";
+			return (st.GetType().Name.StartsWith("Oracle") ? ":" : "@") + p.ParameterName;
 		}
 		
 		public RSource getLinkSource()
@@ -220,7 +240,9 @@ namespace SELTANIA.RReport
 					if (data is System.String)
 						filter += "'" + ((System.String) data).Replace("'", "''") + "'";
 					if (data is System.Double)
-						filter += (System.Double) data;
+						filter += ((System.Double) data).ToString(System.Globalization.CultureInfo.InvariantCulture);
+					if (data is System.Decimal)
+						filter += ((System.Decimal) data).ToString(System.Globalization.CultureInfo.InvariantCulture);
 					if (data is System.Int32)
 						filter += (System.Int32) data;
 					if (data is System.Int16)
@@ -234,6 +256,8 @@ namespace SELTANIA.RReport
 						else
 							filter += "0";
 					}
+					if (!(data is System.String || data is System.Double || data is System.Decimal || data is System.Int32 || data is System.Int16 || data is System.Int64 || data is System.Boolean))
+						filter += addParameter(data);
 				}
 			return filter;
 		}
@@ -243,6 +267,9 @@ namespace SELTANIA.RReport
             System.String error = "";
             try
             {
+                foreach (System.Object p in boundParameters)
+                    st.Parameters.Remove(p);
+                boundParameters.Clear();
                 if (msSQL.ToUpper().Trim().IndexOf("SELECT ") != 0)
                     msSQL = "SELECT * FROM " + msSQL;
 
@@ -375,7 +402,7 @@ namespace SELTANIA.RReport
                         val = this.rec.GetDateTime(i);
                     
                     if (val == null && !this.rec.IsDBNull(i))
-                        val = this.rec.GetString(i);
+                        val = this.rec.GetValue(i);
                 }
                 catch (Exception e)
                 {

@@ -145,9 +145,11 @@ namespace SELTANIA.RReport.Tests
                 b.Save(images[i]);
             }
             RVReport r = start();
+            string[] names = new string[2];
             foreach (bool value in new[] { true, false })
             {
                 RVCheck c = (RVCheck)place(r, area(r, "Detail"), "RVCheck", value ? 10 : 200, 5);
+                names[value ? 0 : 1] = c.getPropName();
                 c.setPropValue(value);
                 c.setPropImage_True(new RImageFile(images[0]));
                 c.setPropImage_False(new RImageFile(images[1]));
@@ -174,6 +176,16 @@ namespace SELTANIA.RReport.Tests
             report.exportPDF(pdf);
             foreach (Bitmap page in new[] { new Bitmap(pages + "1.PNG"), Reports.pdfPage(pdf, 72) })
                 Assert.True(shows(page, Color.Red) && shows(page, Color.Blue));
+
+            // values of a data source: numbers other than 1 are unchecked
+            report = new Report();
+            Assert.True(report.importReport(file));
+            report.disablePrinting(true);
+            report.setImageFile(pages + "d", "PNG");
+            report.getAreaByName("Detail").setDataSource(new RArraySource(names, new object[,] { { (short)0, 0L } }));
+            Reports.run(report);
+            Bitmap data = new Bitmap(pages + "d1.PNG");
+            Assert.True(shows(data, Color.Blue) && !shows(data, Color.Red));
         }
 
         static void mouse(RVObject o, string handler, int x, int y)

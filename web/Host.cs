@@ -22,15 +22,28 @@ public class Host : MarshalByRefObject
         HttpListener listener = new HttpListener();
         listener.Prefixes.Add("http://127.0.0.1:" + args[0] + "/");
         listener.Start();
+        string root = Directory.GetCurrentDirectory();
         while (true)
         {
             HttpListenerContext context = listener.GetContext();
             string path = context.Request.Url.AbsolutePath.TrimStart('/');
             if (path.Length == 0) path = "Default.aspx";
-            byte[] body = path.EndsWith(".aspx") ? Encoding.UTF8.GetBytes(host.process(path, context.Request.Url.Query.TrimStart('?')))
-                : File.Exists(path) ? File.ReadAllBytes(path) : new byte[0];
-            context.Response.OutputStream.Write(body, 0, body.Length);
-            context.Response.Close();
+            try
+            {
+                // a file is served only from this folder
+                string file = Path.GetFullPath(Path.Combine(root, path));
+                bool inside = file.StartsWith(root + Path.DirectorySeparatorChar);
+                byte[] body = path.EndsWith(".aspx") ? Encoding.UTF8.GetBytes(host.process(path, context.Request.Url.Query.TrimStart('?')))
+                    : inside && File.Exists(file) ? File.ReadAllBytes(file) : new byte[0];
+                context.Response.OutputStream.Write(body, 0, body.Length);
+                context.Response.Close();
+            }
+            catch (Exception e)
+            {
+                // one request that fails ends alone; the host goes on serving
+                Console.WriteLine("Error serving " + path + ": " + e.Message);
+                context.Response.Abort();
+            }
         }
     }
 }

@@ -210,7 +210,8 @@ protected void printInternal(Graphics g,double px,double py,object Value,bool pa
 
    if (paint) 
     if (rotation==0) {
-     g.DrawString( lin,FontType,new SolidBrush(FontColor),
+     using (SolidBrush brush=new SolidBrush(FontColor))
+      g.DrawString( lin,FontType,brush,
                      (float)((int)px + xOffset),(float)(int)(py +drawHeight*(nlines-1)) );
     } else {
       rotateText(g,lin,(int)px+xOffset,(int)(py +drawHeight*(nlines)),0);    

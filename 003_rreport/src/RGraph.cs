@@ -28,6 +28,7 @@ namespace SELTANIA.RReport {
    
    bool refresh=false;
    if (chart==null || chartImage==null || (!constant && !designTime) ) {
+    if (chartImage!=null) chartImage.Dispose();
     chartImage= new System.Drawing.Bitmap( widthpixel,heightpixel);
     refresh=true;
   

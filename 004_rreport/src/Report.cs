@@ -280,7 +280,7 @@ namespace SELTANIA.RReport
 		
 		private string dbConProvider = "";
 
-		private string dbConClass = "System.Data.OleDb.OleDbConnection";
+		private string dbConClass = "";
 	
 		private string dbConAssembly = "";
 
@@ -2112,7 +2112,7 @@ namespace SELTANIA.RReport
 					printDocument.DefaultPageSettings.PaperSize = psCustom;
 				}
 
-				printDocument.DefaultPageSettings.Margins=new Margins((int)(marginLeft/RReport.Report.CmDPI)/100,(int)(marginRight/RReport.Report.CmDPI)/100,(int)(marginTop/RReport.Report.CmDPI)/100,(int)(marginBottom/RReport.Report.CmDPI)/100);
+				printDocument.DefaultPageSettings.Margins=new Margins((int)((marginLeft/RReport.Report.CmDPI)*100),(int)((marginRight/RReport.Report.CmDPI)*100),(int)((marginTop/RReport.Report.CmDPI)*100),(int)((marginBottom/RReport.Report.CmDPI)*100));
 			}
 
 			areaRepetitionId=0;
@@ -2120,6 +2120,7 @@ namespace SELTANIA.RReport
 			Pages.removeAllElements();
 
 			reportStarted=false;
+			printingCancelled=false;
 			currentPageNumber=0;
 			pageSubCounter=0;
 			currentScale=1.0;
@@ -2348,6 +2349,7 @@ namespace SELTANIA.RReport
 						printDialog.AllowSelection=true;
 					}
 					printDialog.Document = printDocument;
+					if (printDialog.ShowDialog() != DialogResult.OK) this.printingCancelled=true;
 					if (this.printingCancelled) return;
 				}
 

@@ -26,6 +26,7 @@ namespace SELTANIA.RReport
 
 		public bool promptForParameters = false;
 		public bool allowParameters = true;
+		private System.Collections.ArrayList boundParameters = new System.Collections.ArrayList();
 		
 		public RDatabaseSource(String sql,IDbConnection c,String conString)
 		{
@@ -102,12 +103,34 @@ namespace SELTANIA.RReport
 					} 
 				}
 
+				int resume = end+1;
 				if (res!=null)
-					s=s.Substring(0,start)+res+s.Substring(end+1);
-				start=s.IndexOf("[%",end+1);
-				end=s.IndexOf("]",(end+1));
+				{
+					// a parameter of the command, with the quotes that enclose the name; inside a longer text, the text's own quoting
+					int from = start, to = end+1;
+					String mark = res.Replace("'","''");
+					bool inText = s.Substring(0,start).Split('\'').Length%2 == 0;
+					if (inText && to<s.Length && s[start-1]=='\'' && s[to]=='\'') { from--; to++; inText = false; }
+					if (!inText) mark = addParameter(res);
+					s=s.Substring(0,from)+mark+s.Substring(to);
+					resume = from+mark.Length;
+				}
+				start=s.IndexOf("[%",resume);
+				end=s.IndexOf("]",resume);
 			}
 			return s;
+		}
+
+		// binds the value to the command and returns its place in the SQL text
+		private String addParameter(Object value)
+		{
+			IDbDataParameter p = st.CreateParameter();
+			p.ParameterName = "p"+st.Parameters.Count;
+			p.Value = value==null ? DBNull.Value : value;
+			st.Parameters.Add(p);
+			boundParameters.Add(p);
+			if (st is System.Data.Odbc.OdbcCommand || st is System.Data.OleDb.OleDbCommand) return "?";
+			return (st.GetType().Name.StartsWith("Oracle") ? ":" : "@")+p.ParameterName;
 		}
 
 		public RSource getLinkSource()
@@ -208,7 +231,8 @@ namespace SELTANIA.RReport
 
 				Object value = linkFrom.rsource_getData(fromFields[a]);
 				if (value is String) data=data+"'"+((String)value).Replace("'","''")+"'";
-				if (value is double) data=data+(double)value;
+				if (value is double) data=data+((double)value).ToString(System.Globalization.CultureInfo.InvariantCulture);
+				if (value is decimal) data=data+((decimal)value).ToString(System.Globalization.CultureInfo.InvariantCulture);
 				if (value is int) data=data+(int)value;
 				if (value is short) data=data+(short)value;
 				if (value is long) data=data+(long)value;
@@ -217,6 +241,8 @@ namespace SELTANIA.RReport
 					if ((bool)value) data =data+"-1";
 					else data =data+"0";
 				}
+				if (!(value is String || value is double || value is decimal || value is int || value is short || value is long || value is bool))
+					data = data+addParameter(value);
 			}
 			return data;
 		}
@@ -225,7 +251,9 @@ namespace SELTANIA.RReport
 		{
 			try
 			{
-				if (msSQL.ToUpper().Trim().IndexOf("SELECT ")!=0) msSQL = "SELECT///FROM "+msSQL;
+				foreach (Object p in boundParameters) st.Parameters.Remove(p);
+				boundParameters.Clear();
+				if (msSQL.ToUpper().Trim().IndexOf("SELECT ")!=0) msSQL = "SELECT * FROM "+msSQL;
 	
 				String sql = msSQL;
 				if (allowParameters) sql=repParameters(sql);
@@ -401,7 +429,7 @@ namespace SELTANIA.RReport
 
 					if (o==null)
 					{
-						if (!rec.IsDBNull(a)) o = rec.GetString(a);
+						if (!rec.IsDBNull(a)) o = rec.GetValue(a);
 					}
 				}
 				catch (Exception e)

@@ -169,7 +169,7 @@ namespace SELTANIA.RReport
 				"; font-style:"+Italic+"; text-align:"+Align+"; vertical-align:TOP;"+
 				" border-style:solid; border-width:0px 0px 0px 0px; border-color:#000000;\">";
 			   if (RFi.DHTMLLink.Length>0) output=output+ "<a href=\""+RFi.DHTMLLink+"\">";
-			   output=output+text;
+			   output=output+System.Net.WebUtility.HtmlEncode(text);
 			   if (RFi.DHTMLLink.Length>0) output=output+"</a>";
  			   output=output+"</DIV>"+crlf;
 

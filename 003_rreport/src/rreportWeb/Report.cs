@@ -65,7 +65,7 @@ namespace SELTANIA.RReport
 		private IDbConnection dbCon;
 		private string dbString="";
 		private string dbConProvider="";
-		private string dbConClass="System.Data.OleDb.OleDbConnection";
+		private string dbConClass="";
 		private string dbConAssembly="";
 		
 		private bool HTMLPages=false;
@@ -1916,6 +1916,7 @@ namespace SELTANIA.RReport
 						printDialog.AllowSelection=true;
 					}
 					printDialog.Document=printDocument;
+					if (printDialog.ShowDialog()!=System.Windows.Forms.DialogResult.OK) printingCancelled=true;
 					if (printingCancelled) return;
 				}
 				pageIndex=0;
@@ -2018,10 +2019,10 @@ namespace SELTANIA.RReport
 				}
 				
 				printDocument.DefaultPageSettings.Margins=new System.Drawing.Printing.Margins(
-					(int)(marginLeft/2.54)/100,
-					(int)(marginRight/2.54)/100,
-					(int)(marginTop/2.54)/100,
-					(int)(marginBottom/2.54)/100);
+					(int)((marginLeft/2.54)*100),
+					(int)((marginRight/2.54)*100),
+					(int)((marginTop/2.54)*100),
+					(int)((marginBottom/2.54)*100));
 				
 			}
 
@@ -2030,6 +2031,7 @@ namespace SELTANIA.RReport
 			Pages.removeAllElements();
 
 			reportStarted=false;
+			printingCancelled=false;
 			currentPageNumber=0;
 			pageSubCounter=0;
 			currentScale=1;

@@ -43,6 +43,7 @@ namespace SELTANIA.RReport
             catch (System.Exception e)
             {
                 Console.WriteLine("Error creating PDF : " + e.Message);
+                throw;
             }
         }
         public PDFLayer()
@@ -426,13 +427,13 @@ namespace SELTANIA.RReport
                     {
                         String theValue = (String)RCo.Values[i];
                         com.lowagie.text.pdf.BaseFont font = getFont(RCo.FontType);
-                        int vwidth = font.getWidth(theValue) / 1;
+                        int vwidth = font.getWidth(theValue) * (int)RCo.FontType.Size / 1000;
 
                         if (RCo.printKey)
                         {
                             //Print The Key 
                             com.lowagie.text.pdf.BaseFont kfont = getFont(RCo.KeyFontType);
-                            kwidth = kfont.getWidth(theKey) / 1;
+                            kwidth = kfont.getWidth(theKey) * (int)RCo.KeyFontType.Size / 1000;
                             contentByte.beginText();
                             contentByte.setColorStroke(convertColor(RCo.KeyFontColor));
                             contentByte.setColorFill(convertColor(RCo.KeyFontColor));
@@ -481,7 +482,7 @@ namespace SELTANIA.RReport
                         {
                             //Print The Key 
                             com.lowagie.text.pdf.BaseFont kfont = getFont(RCo.KeyFontType);
-                            kwidth = kfont.getWidth(theKey) / 1;
+                            kwidth = kfont.getWidth(theKey) * (int)RCo.KeyFontType.Size / 1000;
                             contentByte.beginText();
                             contentByte.setColorStroke(convertColor(RCo.KeyFontColor));
                             contentByte.setColorFill(convertColor(RCo.KeyFontColor));
@@ -494,7 +495,7 @@ namespace SELTANIA.RReport
 
                         if (jim != null)
                         {
-                            jim.setAbsolutePosition((int)px + kwidth, (int)py);
+                            jim.setAbsolutePosition((int)px + kwidth, (int)py - RCo.heightpixel);
                             PDFDocument.add(jim);
                         }
                     }

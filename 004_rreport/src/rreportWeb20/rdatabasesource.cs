@@ -26,6 +26,7 @@ namespace SELTANIA.RReport
 		internal  int paramCount = 0;
 		public    bool promptForParameters=false;
 		public    bool allowParameters = true;
+		private System.Collections.ArrayList boundParameters=new System.Collections.ArrayList();
 
 		public RDatabaseSource(string sql, IDbConnection c, string conString){
 			con=(IDbConnection)Activator.CreateInstance(c.GetType());
@@ -82,13 +83,32 @@ namespace SELTANIA.RReport
 						pi=null;
 					}
 				}
-				if (pv!=null)
-					s=s.Substring(0,pf)+pv+s.Substring(ps+1);
+				int resume=ps+1;
+				if (pv!=null){
+					// a parameter of the command, with the quotes that enclose the name; inside a longer text, the text's own quoting
+					int from=pf, to=ps+1;
+					string mark=pv.Replace("'","''");
+					bool inText=s.Substring(0,pf).Split('\'').Length%2==0;
+					if (inText && to<s.Length && s[pf-1]=='\'' && s[to]=='\''){ from--; to++; inText=false; }
+					if (!inText) mark=addParameter(pv);
+					s=s.Substring(0,from)+mark+s.Substring(to);
+					resume=from+mark.Length;
+				}
 
-				pf=s.IndexOf("[%",ps+1);
-				ps=s.IndexOf("]",ps+1);
+				pf=s.IndexOf("[%",resume);
+				ps=s.IndexOf("]",resume);
 			}
 			return s;
+		}
+		// binds the value to the command and returns its place in the SQL text
+		private string addParameter(object value){
+			IDbDataParameter p=st.CreateParameter();
+			p.ParameterName="p"+st.Parameters.Count;
+			p.Value=value==null ? DBNull.Value : value;
+			st.Parameters.Add(p);
+			boundParameters.Add(p);
+			if (st is System.Data.Odbc.OdbcCommand || st is System.Data.OleDb.OleDbCommand) return "?";
+			return (st.GetType().Name.StartsWith("Oracle") ? ":" : "@")+p.ParameterName;
 		}
 		public RSource getLinkSource(){
 			return linkFrom;
@@ -156,7 +176,8 @@ namespace SELTANIA.RReport
 				tsql = tsql + toFields[lp] + "=";
 				object o=linkFrom.rsource_getData(fromFields[lp]);
 				if (o is string) tsql = tsql + "'" + ((string)o).Replace("'", "''") + "'";
-				if (o is double) tsql = tsql + (double)o;
+				if (o is double) tsql = tsql + ((double)o).ToString(System.Globalization.CultureInfo.InvariantCulture);
+				if (o is decimal) tsql = tsql + ((decimal)o).ToString(System.Globalization.CultureInfo.InvariantCulture);
 				if (o is int) tsql = tsql + (int)o;
 				if (o is short) tsql = tsql + (short)o;
 				if (o is long) tsql = tsql + (long)o;
@@ -164,12 +185,16 @@ namespace SELTANIA.RReport
 					if ((bool)o==true) tsql=tsql + "-1";
 					else tsql=tsql + "0";
 				}
+				if (!(o is string || o is double || o is decimal || o is int || o is short || o is long || o is bool))
+					tsql=tsql + addParameter(o);
 			}
 			return tsql;
 		}
 
 		public bool rsource_start() {
 			try {
+				foreach (object p in boundParameters) st.Parameters.Remove(p);
+				boundParameters.Clear();
 				if (msSQL.ToUpper().Trim().IndexOf("SELECT ")!=0)
 					msSQL="SELECT * FROM "+msSQL;
 				string sql=msSQL;
@@ -263,7 +288,7 @@ namespace SELTANIA.RReport
 						if (!rec.IsDBNull(i)) o[i]=rec.GetDateTime(i);
 					}
 					if (o[i]==null){
-						if (!rec.IsDBNull(i)) o[i]=rec.GetString(i);
+						if (!rec.IsDBNull(i)) o[i]=rec.GetValue(i);
 					}
 					}catch(Exception e){
 						System.Console.WriteLine(e.Message);

@@ -29,6 +29,7 @@ namespace SELTANIA.RReport
 		bool rebuild=false;
 		if (chart==null || chartImage==null || (constant==false && designTime==false)){
 			// create image and render chart on it.
+			if (chartImage!=null) chartImage.Dispose();
 			chartImage= new Bitmap(widthpixel,heightpixel);
 			rebuild=true;
 			string file="file://"+dataFile;
@@ -50,6 +51,7 @@ namespace SELTANIA.RReport
 			chart.setSize(widthpixel,heightpixel);
 			Graphics cg=Graphics.FromImage(chartImage);
 			chart.paint(cg);
+			cg.Dispose();
 		}
 		g.DrawImage(chartImage,(int)px, (int)py);
 		// ------------------------------------

@@ -87,10 +87,14 @@ public class Util{
 	string[] row=convertList(s,separator1);
 	if(row==null) return res;
 	int nrow=row.GetLength(0);
+	int width=0;
+	for(int i=0;i<nrow;i++)
+		if(convertList(row[i],separator2)!=null) width=Math.Max(width,convertList(row[i],separator2).GetLength(0));
+	res=new string[nrow,width];
 	for(int i=0;i<nrow;i++){
 	    string S=row[i];
 		string[] col=convertList(S,separator2);
-		if(i==0)res=new string[nrow,col.GetLength(0)];
+		if(col==null) col=new string[]{""};
 		for(int j=0,jj=0;jj<col.GetLength(0);j++,jj++){
 		    string ss=col[jj];
 			if(j<res.GetLength(1))res[i,j]=ss;

@@ -134,7 +134,7 @@ public class Evaluator{
 				if((actual!='\"' || escaped) && !eof) lastToken+=actual;
 				if(!escaped && actual==QUOTE_CHAR) escaped=true;
 				if(lastIsEscape) escaped=false;
-				if((actual=='\"' && !escaped) || eof){
+				if((actual=='\"' && !lastIsEscape) || eof){
 					inString=false;
 					values[counter]=lastToken;
 					items[counter++]=T_string;
@@ -246,6 +246,16 @@ public class Evaluator{
 			}
 	}
 	protected object parse_E(){
+		return parse_E(0);
+	}
+	// the operators that bind tighter come first; those of one priority run from left to right
+	private int priority(string oper){
+		if(oper.Equals("^")) return 3;
+		if("*/\\%".IndexOf(oper)>=0) return 2;
+		if(oper.Equals("+") || oper.Equals("-")) return 1;
+		return 0;
+	}
+	protected object parse_E(int minPriority){
 		// Parse primary value or function
 		object val="";
 		if(currentItem==T_BRACKET_OPEN){
@@ -260,6 +270,8 @@ public class Evaluator{
 			val=currentValue;
 		}else if(currentItem==T_NUMBER){
 			val=currentValue;
+			double number;
+			if(System.Double.TryParse(currentValue,System.Globalization.NumberStyles.Float,System.Globalization.CultureInfo.InvariantCulture,out number)) val=number;
 		}else if(currentItem==T_FIELD){
             if(onlyCheck) val="";
             else val=getFieldValue(currentValue);
@@ -270,6 +282,21 @@ public class Evaluator{
 			if(errorMessage.Length>0) return "";
 		}
 		next();
+		while(currentItem==T_OPERATOR && priority(currentValue)>=minPriority){
+			string oper=currentValue;
+			next();
+			if(currentItem==T_END){
+				errorMessage="Unexpected end of expression";
+				return "";
+			}
+			object val2=parse_E(priority(oper)+1);
+			if(errorMessage.Length>0) return "";
+			if(onlyCheck) continue;
+			object[] parameters=new object[2];
+			parameters[0]=val;
+			parameters[1]=val2;
+			val=runFunction(oper,parameters);
+		}
 		if(currentItem==T_END) return val;
 		if(currentItem==T_BRACKET_CLOSE) return val;
 		if(currentItem==T_PARAM_SEPARATOR) return val;
@@ -277,20 +304,7 @@ public class Evaluator{
 			errorMessage="Missing operator";
 			return "";
 		}
-		string oper=currentValue;
-		next();
-		if(currentItem==T_END){
-			errorMessage="Unexpected end of expression";
-			return "";
-		}
-		object val2=parse_E();
-		if(errorMessage.Length>0) return "";
-		if(onlyCheck) return "";
-		object[] parameters=new object[2];
-		parameters[0]=val;
-		parameters[1]=val2;
-		object ret=runFunction(oper,parameters);
-		return ret;
+		return val;
 	}
 	private string tostring(object o){
 		if(o is string) return (string)o;
@@ -456,6 +470,7 @@ public class Evaluator{
 			fName=f.Substring(pos+1);
 		}else fName=f;
 		double total=0;
+		int count=0;
 		Vector instances=null;
 		//determine scope if is not defined explicitly, using area of function expression
 		if(totalFunctionsScope==RField.TOTAL_DEFAULT && currentArea.getAreaType()==RArea.AREA_GROUP_FOOTER)
@@ -506,18 +521,19 @@ public class Evaluator{
 				}
 			if(functionName.ToUpper().CompareTo("AVG")==0) {
 				total+=p;
-				if(i==instances.size()-1) total/=instances.size();
 				}
 			if(functionName.ToUpper().CompareTo("MAX")==0) {
-				if(i==0) total=p;
+				if(count==0) total=p;
 				if(total<p) total=p;
 				}
 			if(functionName.ToUpper().CompareTo("MIN")==0) {
-				if(i==0) total=p;
+				if(count==0) total=p;
 				if(total>p) total=p;
 				}
+			count++;
         }
 		}
+		if(functionName.ToUpper().CompareTo("AVG")==0 && count>0) total/=count;
 		return (double)total;
     }
 	private string rtrim(string s){

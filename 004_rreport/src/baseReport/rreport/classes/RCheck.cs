@@ -34,6 +34,9 @@ namespace SELTANIA.RReport {
         }
         public override void print(Graphics g, double px, double py, Object Val) {
             bool val=true;
+            if (Val == null) Val = getdefaultValue();
+            if (Val is string) val = ((string)Val).CompareTo("1") == 0 || ((string)Val).ToUpper().CompareTo("TRUE") == 0;
+            if (Val is short || Val is long) val = (Convert.ToInt64(Val) == 1);
             if (Val is bool) val = (bool)Val;
             if (Val is int) val = ((int)Val == 1);
             if (val)

@@ -68,7 +68,7 @@ namespace SELTANIA.RReport
 				object obj1 = linkFrom.rsource_getData(fromFields[i]);
 				object obj2 = rsource_getData(toFields[i]);
 
-				if (!obj1.Equals(obj2))  return false;
+				if (!Object.Equals(obj1, obj2))  return false;
 			}
 			return true;
 		}

@@ -98,7 +98,7 @@ namespace SELTANIA.RReport
 		{
 			string val = System.Convert.ToString(fc.ToArgb() & 0xFFFFFF, 0x10);
 			if (val.Length > 6) val = val.Substring(val.Length-6);
-			val = "#" + val.ToUpper();
+			val = "#" + val.PadLeft(6, '0').ToUpper();
 
 			if (fc == System.Drawing.Color.Green) return "#008000";
 			if (fc == System.Drawing.Color.Blue) return "#0000FF";
@@ -108,7 +108,7 @@ namespace SELTANIA.RReport
 			if (fc == System.Drawing.Color.LightGray) return "#C0C0C0";
 			if (fc == System.Drawing.Color.Magenta) return "#FF00FF";
 			if (fc == System.Drawing.Color.Orange) return "#FF8000";
-			if (fc == System.Drawing.Color.Pink) return "#FF00FF";
+			if (fc == System.Drawing.Color.Pink) return "#FFC0CB";
 			if (fc == System.Drawing.Color.Cyan) return "#00FFFF";
 			if (fc == System.Drawing.Color.White) return "#FFFFFF";
 			if (fc == System.Drawing.Color.Black) return "#000000";
@@ -218,6 +218,7 @@ namespace SELTANIA.RReport
 		public static double[] convertDoubleList(string items)
 		{
 			string[] ss = convertList(items);
+			if (ss == null) return new double[0];
 			double[] vals = new double[ss.GetLength(0)];
 			for (int i=0; i<vals.GetLength(0); i++)
 				vals[i] = System.Convert.ToDouble(ss[i]);          

@@ -39,7 +39,10 @@ namespace SELTANIA.RReport
             
             if (barcodeImage != null)
                 if (barcodeImage.Width != widthpixel || barcodeImage.Height != heightpixel)
+                {
+                    barcodeImage.Dispose();
                     barcodeImage = null;
+                }
             
             if (barcodeImage == null)
             {
@@ -53,9 +56,11 @@ namespace SELTANIA.RReport
                 
                 System.Drawing.Graphics barcodeGraph = Graphics.FromImage(barcodeImage);
                 
-                barcodeGraph.FillRectangle(new System.Drawing.SolidBrush(barcode.BarBackColor), 0, 0, widthpixel, heightpixel);
+                using (System.Drawing.SolidBrush back = new System.Drawing.SolidBrush(barcode.BarBackColor))
+                    barcodeGraph.FillRectangle(back, 0, 0, widthpixel, heightpixel);
                 
                 barcode.paintBarcode(barcodeGraph);
+                barcodeGraph.Dispose();
                 paint = false;
             }
             
@@ -74,6 +79,8 @@ namespace SELTANIA.RReport
                 newcode = ""+((System.Int32) Value).ToString();
             if (Value is System.Double)
                 newcode = "" + ((System.Double)Value).ToString();
+            if (newcode.Length == 0 && Value != null)
+                newcode = Value.ToString();
             
             if (barcode.Code.CompareTo(newcode) != 0)
                 paint = true;

@@ -30,12 +30,21 @@ namespace SELTANIA.RReport
 			System.Object[] values = new System.Object[2];
 			values[0] = FalseImage;
 			values[1] = TrueImage;
+			paKeys = keys;
+			paValue = values;
+			this.constant = false;
 		}
 		
 		public override void  print(System.Drawing.Graphics g, double px, double py, System.Object Val)
 		{
 			
 			System.Boolean value_Renamed = true;
+			if (Val == null)
+				Val = getdefaultValue();
+			if (Val is System.String)
+				value_Renamed = ((System.String) Val).CompareTo("1") == 0 || ((System.String) Val).ToUpper().CompareTo("TRUE") == 0;
+			if (Val is System.Int16 || Val is System.Int64)
+				value_Renamed = (System.Convert.ToInt64(Val) == 1);
 			if (Val is System.Boolean)
 				value_Renamed = (System.Boolean) Val;
 			if (Val is System.Int32)

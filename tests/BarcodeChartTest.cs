@@ -30,7 +30,7 @@ namespace SELTANIA.RReport.Tests
             Report report = new Report();
             Assert.True(report.importReport(file));
             report.disablePrinting(true);
-            report.getAreaByName("Detail").setDataSource(new RArraySource(new[] { "sku" }, new object[,] { { "AB-12" }, { "CD-345" }, { "EF-6789" } }));
+            report.getAreaByName("Detail").setDataSource(new RArraySource(new[] { "sku" }, new object[,] { { "AB-12" }, { "CD-345" }, { 6789012L } }));
             Reports.run(report);
             // the pages are drawn again for the PDF: each barcode keeps its record's code
             string pdf = Path.GetTempFileName();
@@ -38,7 +38,7 @@ namespace SELTANIA.RReport.Tests
             BarcodeReader reader = new BarcodeReader();
             reader.Options.TryHarder = true;
             string[] found = reader.DecodeMultiple(Reports.pdfPage(pdf, 216)).Select(x => x.BarcodeFormat + " " + x.Text).OrderBy(x => x).ToArray();
-            Assert.Equal(new[] { "CODE_128 AB-12", "CODE_128 CD-345", "CODE_128 EF-6789", "EAN_13 5901234123457" }, found);
+            Assert.Equal(new[] { "CODE_128 6789012", "CODE_128 AB-12", "CODE_128 CD-345", "EAN_13 5901234123457" }, found);
         }
             [Fact]
         public void ChartsDrawOneBarPerValueOfTheirRecord()

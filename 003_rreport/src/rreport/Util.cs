@@ -132,8 +132,11 @@ namespace SELTANIA.RReport
             int nl = linies.GetLength(0);
             int width = 0;
             for (int i = 0; i < nl; i++)
-                if (convertList(linies[i], separator2) != null)
-                    width = Math.Max(width, convertList(linies[i], separator2).GetLength(0));
+            {
+                String[] row = convertList(linies[i], separator2);
+                if (row != null)
+                    width = Math.Max(width, row.GetLength(0));
+            }
             res = new String[nl, width];
             for (int i = 0; i < nl; i++)
             {

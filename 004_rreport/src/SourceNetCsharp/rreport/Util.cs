@@ -88,8 +88,10 @@ public class Util{
 	if(row==null) return res;
 	int nrow=row.GetLength(0);
 	int width=0;
-	for(int i=0;i<nrow;i++)
-		if(convertList(row[i],separator2)!=null) width=Math.Max(width,convertList(row[i],separator2).GetLength(0));
+	for(int i=0;i<nrow;i++){
+		string[] cells=convertList(row[i],separator2);
+		if(cells!=null) width=Math.Max(width,cells.GetLength(0));
+	}
 	res=new string[nrow,width];
 	for(int i=0;i<nrow;i++){
 	    string S=row[i];

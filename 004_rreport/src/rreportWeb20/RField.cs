@@ -186,7 +186,8 @@ protected void printInternal(Graphics g, double px, double py, object Value, boo
 			printLines.addElement(rem);
 			if (paint){
 				if (rotation==0)
-					g.DrawString(rem, FontType, new SolidBrush(FontColor), (int)px+tx, (int)py+height*(linesCount-1));
+					using (SolidBrush brush=new SolidBrush(FontColor))
+						g.DrawString(rem, FontType, brush, (int)px+tx, (int)py+height*(linesCount-1));
 				else
 					rotateText(g, rem, (int)px+tx, (int)py+height*(linesCount), 0);
 			}

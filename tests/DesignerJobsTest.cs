@@ -288,6 +288,9 @@ namespace SELTANIA.RReport.Tests
             repetitions.Text = "7";
             lostFocus(repetitions);
             Assert.Equal(7, area(r, "Detail").getPropTest_Repetitions());
+            repetitions.Text = "seven";
+            lostFocus(repetitions);
+            Assert.Equal(7, area(r, "Detail").getPropTest_Repetitions());
             Control margin = editor(r, "Margin_Top");
             margin.Text = "3.5";
             lostFocus(margin);

@@ -72,12 +72,14 @@ namespace SELTANIA.RReport.Tests
             string[] picture = { line("ROBJECT", "RPicture"), line("NAME", "logo"), line("X", 8), line("Y", 0), line("WIDTH", 2), line("HEIGHT", 1), line("HTMLI", "https://example.org/logo.png") };
             List<string> blue = new List<string>(field("blue", "Dark blue", 0)) { line("FCOLOR", "00008B") };
             Report report = new Report();
-            Assert.True(report.importReport(write(area("", "Detail", RArea.AREA_DETAIL, blue.ToArray(), picture))));
+            Assert.True(report.importReport(write(area("", "Detail", RArea.AREA_DETAIL, blue.ToArray(), field("pink", "Pink", 12), picture))));
+            ((RField)report.getAreaByName("Detail").getItemByName("pink")).FontColor = System.Drawing.Color.Pink;
             report.disablePrinting(true);
             report.setDHTMLActive(true);
             report.imagesHTMLPrefix = "images/";
             run(report);
             Assert.Contains("color:#00008B;", report.getHTML());
+            Assert.Contains("color:#FFC0CB;", report.getHTML());
             Assert.Contains("src=\"https://example.org/logo.png\"", report.getHTML());
         }
             static string runToText(string rep, Action<Report> fill, string printed)

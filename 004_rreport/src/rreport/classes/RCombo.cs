@@ -56,8 +56,9 @@ namespace SELTANIA.RReport {
             if (Values[i] is String)
             {
                 String svalue1 = (String)Values[i];
-                int height0=(int) g.MeasureString(svalue1,FontType).Height;
-                int width0 = (int)g.MeasureString(svalue1, FontType).Width + keyWidth;
+                SizeF size0 = g.MeasureString(svalue1, FontType);
+                int height0=(int) size0.Height;
+                int width0 = (int)size0.Width + keyWidth;
                 int vspace = 0;
                 if (heightpixel < height0) heightpixel = height0;
                 else vspace = (heightpixel - height0) / 2;

@@ -68,7 +68,7 @@ internal RToolBarButton normalMode    = new RToolBarButton();
       RToolBarButton btnPreview    = new RToolBarButton();
       RToolBarButton btnPrint      = new RToolBarButton();
 
-      MainMenu jMenuBar = new MainMenu();
+      MainMenu menuBar = new MainMenu();
       MenuItem MenuFile = new MenuItem();
       MenuItem MenuHelp = new MenuItem();
       MenuItem itemAbout= new MenuItem();
@@ -93,7 +93,7 @@ internal RToolBarButton normalMode    = new RToolBarButton();
       Rule columnRule = new Rule(Rule.HORIZONTAL);
       Rule rowRule = new Rule(Rule.VERTICAL);
 
-	MenuItem jMenu1 = new MenuItem();
+	MenuItem menuObjects = new MenuItem();
 	MenuItem itemCopy = new MenuItem();
 	MenuItem itemCut = new MenuItem();
 	MenuItem itempaste = new MenuItem();
@@ -101,20 +101,18 @@ internal RToolBarButton normalMode    = new RToolBarButton();
       MenuItem menuPreview = new MenuItem();
       MenuItem itemPreviewCustom = new MenuItem();
       MenuItem itemPreviewSystem = new MenuItem();
-      MenuItem jMenu2 = new MenuItem();
-      MenuItem jMenu3 = new MenuItem();
       MenuItem itemBrowser = new MenuItem();
       MenuItem itemHelpVB = new MenuItem();
       MenuItem itemHelpRReport = new MenuItem();
 
       MenuItem itemFront = new MenuItem();
       MenuItem itemBack = new MenuItem();
-      MenuItem jMenu4 = new MenuItem();
+      MenuItem menuAlign = new MenuItem();
       MenuItem itemTop = new MenuItem();
       MenuItem itemBottom = new MenuItem();
       MenuItem itemLeft = new MenuItem();
       MenuItem itemRight = new MenuItem();
-      MenuItem jMenu5 = new MenuItem();
+      MenuItem menuResize = new MenuItem();
       MenuItem itemWider = new MenuItem();
       MenuItem itemNarrower = new MenuItem();
       MenuItem itemShorter = new MenuItem();
@@ -154,7 +152,7 @@ public RVReport() {
   this.itemQuit.Click+=new System.EventHandler(this.itemQuit_actionPerformed);
 
 
-  this.Menu= this.jMenuBar;
+  this.Menu= this.menuBar;
   this.Text= "RReport Visual Builder for .NET";
 
 
@@ -179,7 +177,7 @@ public RVReport() {
   this.itemReportProperties.Text= "Properties";
   this.itemReportProperties.Click+=new System.EventHandler(this.itemReportProperties_actionPerformed);
 
-  this.jMenu1.Text= "Objects";
+  this.menuObjects.Text= "Objects";
   this.itemCopy.Text= "copy CRTL + C";
   this.itemCopy.Click+=new System.EventHandler(this.itemCopy_actionPerformed);
   this.itemCut.Text= "cut   CRTL + X";
@@ -208,7 +206,7 @@ public RVReport() {
   this.itemFront.Click+=new System.EventHandler(this.itemFront_actionPerformed);
   this.itemBack.Text= "send to back";
   this.itemBack.Click+=new System.EventHandler(this.itemBack_actionPerformed);
-  this.jMenu4.Text= "Align";
+  this.menuAlign.Text= "Align";
   this.itemTop.Text= "top";
   this.itemTop.Click+=new System.EventHandler(this.itemTop_actionPerformed);
   this.itemBottom.Text= "bottom";
@@ -217,7 +215,7 @@ public RVReport() {
   this.itemLeft.Click+=new System.EventHandler(this.itemLeft_actionPerformed);
   this.itemRight.Text= "right";
   this.itemRight.Click+=new System.EventHandler(this.itemRight_actionPerformed);
-  this.jMenu5.Text= "resize";
+  this.menuResize.Text= "resize";
   this.itemWider.Text= "wider";
   this.itemWider.Click+=new System.EventHandler(this.itemWider_actionPerformed);
   this.itemNarrower.Text= "narrower";
@@ -279,8 +277,6 @@ public RVReport() {
    this.toolbar.Name= "Tools";
    this.toolbar.ButtonClick+=new ToolBarButtonClickEventHandler(this.toolbar_actionPerformed);
 
-   Label Pixelsmeasure = new System.Windows.Forms.Label();
-   Pixelsmeasure.Text= "CM";
    System.Drawing.Image myImage= (System.Drawing.Image)res.GetObject("RReportVB.gif");
    Icon=Icon.FromHandle(((Bitmap)myImage).GetHicon());
 
@@ -317,11 +313,11 @@ public RVReport() {
    this.scrollArea.Controls.Add(this.reportArea);
 
 
-   this.jMenuBar.MenuItems.Add(MenuFile);
-   this.jMenuBar.MenuItems.Add(jMenu1);
-   this.jMenuBar.MenuItems.Add(menuAreas);
-   this.jMenuBar.MenuItems.Add(menuAdministration);
-   this.jMenuBar.MenuItems.Add(MenuHelp);
+   this.menuBar.MenuItems.Add(MenuFile);
+   this.menuBar.MenuItems.Add(menuObjects);
+   this.menuBar.MenuItems.Add(menuAreas);
+   this.menuBar.MenuItems.Add(menuAdministration);
+   this.menuBar.MenuItems.Add(MenuHelp);
    this.MenuHelp.MenuItems.Add(itemAbout);
    this.MenuHelp.MenuItems.Add(itemHelpVB);
    this.MenuHelp.MenuItems.Add(itemHelpRReport);
@@ -344,26 +340,26 @@ public RVReport() {
    this.MenuFooter.MenuItems.Add(this.itemFooterReport);
    this.MenuFooter.MenuItems.Add(this.itemFooterPage);
 
-   this.jMenu1.MenuItems.Add(this.itemCopy);
-   this.jMenu1.MenuItems.Add(this.itemCut);
-   this.jMenu1.MenuItems.Add(this.itempaste);
-   this.jMenu1.MenuItems.Add(this.itemFront);
-   this.jMenu1.MenuItems.Add(this.itemBack);
-   this.jMenu1.MenuItems.Add(this.jMenu4);
-   this.jMenu1.MenuItems.Add(this.jMenu5);
+   this.menuObjects.MenuItems.Add(this.itemCopy);
+   this.menuObjects.MenuItems.Add(this.itemCut);
+   this.menuObjects.MenuItems.Add(this.itempaste);
+   this.menuObjects.MenuItems.Add(this.itemFront);
+   this.menuObjects.MenuItems.Add(this.itemBack);
+   this.menuObjects.MenuItems.Add(this.menuAlign);
+   this.menuObjects.MenuItems.Add(this.menuResize);
 
    this.menuAdministration.MenuItems.Add(this.itemBrowser);
    this.menuAdministration.MenuItems.Add(this.menuPreview);
    this.menuPreview.MenuItems.Add(this.itemPreviewCustom);
    this.menuPreview.MenuItems.Add(this.itemPreviewSystem);
-   this.jMenu4.MenuItems.Add(this.itemTop);
-   this.jMenu4.MenuItems.Add(this.itemBottom);
-   this.jMenu4.MenuItems.Add(this.itemLeft);
-   this.jMenu4.MenuItems.Add(this.itemRight);
-   this.jMenu5.MenuItems.Add(this.itemWider);
-   this.jMenu5.MenuItems.Add(this.itemNarrower);
-   this.jMenu5.MenuItems.Add(this.itemShorter);
-   this.jMenu5.MenuItems.Add(this.itemHigher);
+   this.menuAlign.MenuItems.Add(this.itemTop);
+   this.menuAlign.MenuItems.Add(this.itemBottom);
+   this.menuAlign.MenuItems.Add(this.itemLeft);
+   this.menuAlign.MenuItems.Add(this.itemRight);
+   this.menuResize.MenuItems.Add(this.itemWider);
+   this.menuResize.MenuItems.Add(this.itemNarrower);
+   this.menuResize.MenuItems.Add(this.itemShorter);
+   this.menuResize.MenuItems.Add(this.itemHigher);
 
 
    this.Controls.Add(scrollArea);
@@ -417,7 +413,6 @@ int i;
 }
 
 void loadRObjects(){
-int k=1;
 String dirName = "RObjects";
    if (Directory.Exists(dirName)){
      String [] content = Directory.GetFiles(dirName);
@@ -441,7 +436,6 @@ String dirName = "RObjects";
               myButton.ToolTipText=line;
               myButton.UserData=objectName;
               this.toolbar.Buttons.Add(myButton);
-              k++;
            }
         }catch(Exception e){Console.WriteLine("Error loading RObjects: "+e.Message);}
       }
@@ -823,19 +817,19 @@ int i;
  * Change references to an area.
  */
 internal void changeReferences(RVAreaPanel a, String n){
-String astname;
+String oldName;
 int i;
 RVAreaPanel rp;
   if (n==null) return;
   if (n.Length==0) return;
-  astname = a.getPropName();
+  oldName = a.getPropName();
   for(i=0;i<this.areas.size();i++){
      rp = (RVAreaPanel)this.areas.elementAt(i);
      if (rp!=a){
-         if (rp.getPropDB_super_area().CompareTo(astname)==0) rp.setPropDB_super_area(n);
-         if (rp.getPropHeader_area().CompareTo(astname)==0) rp.setPropHeader_area(n);
-         if (rp.getPropGroup_header().CompareTo(astname)==0) rp.setPropGroup_header(n);
-         if (rp.getPropGroup_footer().CompareTo(astname)==0) rp.setPropGroup_footer(n);
+         if (rp.getPropDB_super_area().CompareTo(oldName)==0) rp.setPropDB_super_area(n);
+         if (rp.getPropHeader_area().CompareTo(oldName)==0) rp.setPropHeader_area(n);
+         if (rp.getPropGroup_header().CompareTo(oldName)==0) rp.setPropGroup_header(n);
+         if (rp.getPropGroup_footer().CompareTo(oldName)==0) rp.setPropGroup_footer(n);
      }
   }
 }
@@ -1559,7 +1553,7 @@ int i;
   rep.WriteLine("REPORT");
   rep.WriteLine("NAME    ="+this.name);
   rep.WriteLine("ACOUNTER="+this.areaNameCounter);
-  if (this.report.getOrientation()==1) rep.WriteLine("ORIENTAT=HORIZONTAL");
+  if (this.report.getOrientation()==Report.ORIENTATION_HORIZONTAL) rep.WriteLine("ORIENTAT=HORIZONTAL");
   rep.WriteLine("WIDTH   ="+Util.ToString(this.report.mPageWidthCM));
   rep.WriteLine("HEIGHT  ="+Util.ToString(this.report.mPageHeightCM));
   rep.WriteLine("LEFT    ="+this.report.marginLeft);
@@ -1679,8 +1673,8 @@ Report rep = this.report;
   rep.setPageBackgroundArea(null);
   rep.removeAllAreas();
   rep.setDBString (this.report.getDBString());
-  rep.setDHTMLActive(((Report)this.report).getDHTMLActive());
-  rep.disablePrinting(((Report)this.report).isPrintingDisabled());
+  rep.setDHTMLActive(this.report.getDHTMLActive());
+  rep.disablePrinting(this.report.isPrintingDisabled());
   rep.setPDFFile(this.report.getPDFFile());
   if (this.DBAccess){
      if (!rep.openDB()){
@@ -1696,7 +1690,7 @@ Report rep = this.report;
   for(i=0;i<this.areas.size();i++){
     RVAreaPanel rp = (RVAreaPanel)this.areas.elementAt(i);
     RArea ra = rp.area.runtimeArea;
-    ra.setDataSource((RSource)null);
+    ra.setDataSource(null);
     ra.items.removeAllElements();
     if (rp.getPropRSource().Length>0){
        try{
@@ -1712,7 +1706,7 @@ Report rep = this.report;
 
    if (rp.getPropDB_sel_table().Length>0 && (rep.getDBCon()!=null)) {
        try{
-          ra.setDataSource(new RDatabaseSource(rp.getPropDB_sel_table(),((Report)rep).getDBCon(),((Report)rep).getDBString()));
+          ra.setDataSource(new RDatabaseSource(rp.getPropDB_sel_table(),rep.getDBCon(),rep.getDBString()));
           ((RDatabaseSource)ra.getDataSource()).promptForParameters=true;
        }catch(Exception sqle){Console.WriteLine("Statement Error: "+sqle.Message);}
    }

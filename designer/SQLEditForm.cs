@@ -5,12 +5,6 @@ namespace SELTANIA.RReportVB
 {
     class SQLEditForm : Form
     {
-        Panel jPanel1 = new Panel();
-
-        Panel jPanel2 = new Panel();
-
-        Panel jScrollPane1 = new Panel();
-
         Button btnCancel = new Button();
 
         Button btnOK = new Button();

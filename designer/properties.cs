@@ -10,7 +10,7 @@ namespace SELTANIA.RReportVB
 {
     internal class propertiesForm : Form, RFieldListener
     {
-        private Panel jScrollPane1;
+        private Panel scrollPane;
         private Panel buttonPanel;
         private Button btnClose;
         private Panel fieldsArea;
@@ -36,7 +36,7 @@ namespace SELTANIA.RReportVB
 
         public propertiesForm()
         {
-            jScrollPane1 = new Panel();
+            scrollPane = new Panel();
             buttonPanel = new Panel();
             btnClose = new Button();
             fieldsArea = new Panel();
@@ -50,8 +50,8 @@ namespace SELTANIA.RReportVB
             btnClose.Size = new Size(70, 25);
             btnClose.Location = new Point(90, 5);
             btnClose.Text = "Close";
-            jScrollPane1.BorderStyle = BorderStyle.Fixed3D;
-            jScrollPane1.AutoScroll = true;
+            scrollPane.BorderStyle = BorderStyle.Fixed3D;
+            scrollPane.AutoScroll = true;
             Text = "Properties";
             btnApply.Click += new EventHandler(btnApply_actionPerformed);
             btnApply.Text = "Refresh";
@@ -60,15 +60,15 @@ namespace SELTANIA.RReportVB
             buttonPanel.Controls.Add(btnApply);
             buttonPanel.Controls.Add(btnClose);
             fieldsArea.Location = new Point(0, 0);
-            jScrollPane1.Controls.Add(fieldsArea);
-            jScrollPane1.Dock = DockStyle.Fill;
-            Controls.Add(jScrollPane1);
+            scrollPane.Controls.Add(fieldsArea);
+            scrollPane.Dock = DockStyle.Fill;
+            Controls.Add(scrollPane);
             buttonPanel.Dock = DockStyle.Bottom;
             Controls.Add(buttonPanel);
             Location = new Point(100, 100);
             Size = new Size(300, 400);
             BackColor = Color.LightGray;
-            jScrollPane1.BackColor = Color.LightGray;
+            scrollPane.BackColor = Color.LightGray;
         }
 
         private void loadComponent(object component, MethodInfo method)
@@ -570,7 +570,7 @@ namespace SELTANIA.RReportVB
                     if (methodName.IndexOf("getPropDB_sel_table") == 0)
                     {
                         RLargeTextField largetextfield = new RLargeTextField(150);
-                        largetextfield.liste = this;
+                        largetextfield.listener = this;
                         largetextfield.Name = propName;
                         field = largetextfield;
                     }
@@ -616,7 +616,7 @@ namespace SELTANIA.RReportVB
                     fontfield.Location = new Point(5 + fieldWidth, top);
                     fontfield.Size = new Size(fieldWidth, fieldHeight);
                     fontfield.Name = propName;
-                    fontfield.liste = this;
+                    fontfield.listener = this;
                     fieldsArea.Controls.Add(fontfield);
                     components.addElement(fontfield);
                     methodsREAD.addElement(getter);
@@ -628,7 +628,7 @@ namespace SELTANIA.RReportVB
                     filefield.Location = new Point(5 + fieldWidth, top);
                     filefield.Size = new Size(fieldWidth, fieldHeight);
                     filefield.Name = propName;
-                    filefield.liste = this;
+                    filefield.listener = this;
                     fieldsArea.Controls.Add(filefield);
                     components.addElement(filefield);
                     methodsREAD.addElement(getter);
@@ -640,7 +640,7 @@ namespace SELTANIA.RReportVB
                     colorfield.Location = new Point(5 + fieldWidth, top);
                     colorfield.Size = new Size(fieldWidth, fieldHeight);
                     colorfield.Name = propName;
-                    colorfield.liste = this;
+                    colorfield.listener = this;
                     fieldsArea.Controls.Add(colorfield);
                     components.addElement(colorfield);
                     methodsREAD.addElement(getter);

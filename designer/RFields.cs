@@ -6,11 +6,11 @@ namespace SELTANIA.RReportVB
 {
     /// <summary>
     /// Property editor: a text and a button that opens the editor of the value.
-    /// Calls liste.RFieldChanged when the value changes.
+    /// Calls listener.RFieldChanged when the value changes.
     /// </summary>
     internal abstract class RButtonField : Panel
     {
-        internal RFieldListener liste;
+        internal RFieldListener listener;
         protected TextBox text = new TextBox();
         private Button button = new Button();
 
@@ -41,9 +41,9 @@ namespace SELTANIA.RReportVB
 
         protected void changed()
         {
-            if (liste != null)
+            if (listener != null)
             {
-                liste.RFieldChanged(this, Name);
+                listener.RFieldChanged(this, Name);
             }
         }
 

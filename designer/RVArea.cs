@@ -115,7 +115,7 @@ namespace SELTANIA.RReportVB
 			for(i=objects.size()-1;i>=0;i--) {
 				RVObject rv=((RVObject)objects.elementAt(i));
 				if(rv.selected) {
-					((System.Collections.ArrayList)objects).RemoveAt(i);
+					objects.RemoveAt(i);
 					this.Controls.Remove(rv);
 					objects.addElement(rv);
 					this.Controls.Add(rv);
@@ -130,9 +130,8 @@ namespace SELTANIA.RReportVB
 			for(i=objects.size()-1;i>=0;i--) {
 				RVObject rv=((RVObject)objects.elementAt(i));
 				if(rv.selected) {
-					Console.WriteLine("111");
-					((System.Collections.ArrayList)objects).RemoveAt(i);
-					((System.Collections.ArrayList)objects).Insert(0,rv);
+					objects.RemoveAt(i);
+					objects.Insert(0,rv);
 					
 					Control[] ctrl=new Control[this.Controls.Count];
 					this.Controls.Remove(rv);
@@ -155,7 +154,7 @@ namespace SELTANIA.RReportVB
 			for(i=objects.size()-1;i>=0;i--) {
 				RVObject rv=((RVObject)objects.elementAt(i));
 				if(rv.selected) {
-					((System.Collections.ArrayList)objects).RemoveAt(i);
+					objects.RemoveAt(i);
 					this.Controls.Remove(rv);
 				}
 			}
@@ -163,12 +162,12 @@ namespace SELTANIA.RReportVB
 		}
 		
 		public int getSelectedCount(RVObject exclude) {
-			int i,cant=0;
+			int i,count=0;
 			for(i=objects.size()-1;i>=0;i--) {
 				RVObject rv=((RVObject)objects.elementAt(i));
-				if(rv.selected && exclude!=rv) cant++;
+				if(rv.selected && exclude!=rv) count++;
 			}
-			return cant;
+			return count;
 		}
 		
 		public void alignSizeSelected(string align) {
@@ -251,7 +250,7 @@ namespace SELTANIA.RReportVB
 		public void pasteSelected() {
 			deSelect();
 			for(int i=copyObjects.size()-1;i>=0;i--) {
-				RVObject rv=(RVObject)((RVObject)copyObjects.elementAt(i));
+				RVObject rv=(RVObject)copyObjects.elementAt(i);
 				RVObject rv2=(RVObject)rv.clone();
 				rv2.selected=true;
 				addObject(rv2);
@@ -298,7 +297,7 @@ namespace SELTANIA.RReportVB
 			}
 		}
 		public void moveSelected(int incX,int incY) {
-			bool ref1=false;
+			bool changed=false;
 			for(int i=objects.size()-1;i>=0;i--) {
 				RVObject rv=((RVObject)objects.elementAt(i));
 				if(rv.selected) {
@@ -308,15 +307,15 @@ namespace SELTANIA.RReportVB
 					if(rv.ypixels<0) rv.ypixels=0;
 					if(rv.ypixels>this.Size.Height) rv.ypixels=this.Size.Height;
 					if(rv.xpixels>report.getReportWidthPixels()) rv.xpixels=report.getReportWidthPixels();
-					ref1=true;
+					changed=true;
 					rv.updateCM();
 				}
 			}
-			if(ref1) this.refresh();
+			if(changed) this.refresh();
 		}
 		
 		public void resizeSelected(bool resizeIncx,bool resizeIncy,int incx,int incy) {
-			bool ref1=false;
+			bool changed=false;
 			for(int i=objects.size()-1;i>=0;i--) {
 				RVObject rv=((RVObject)objects.elementAt(i));
 				if(rv.selected) {
@@ -329,10 +328,10 @@ namespace SELTANIA.RReportVB
 						if(rv.hpixels<5) rv.hpixels=5;
 					}
 					rv.updateCM();
-					ref1=true;
+					changed=true;
 				}
 			}
-			if(ref1) refresh();
+			if(changed) refresh();
 		}
 		
 		private double alignToGrid(double c) {
@@ -377,13 +376,13 @@ namespace SELTANIA.RReportVB
 						rv.xpixels=alignToGrid(e.X);
 						rv.ypixels=alignToGrid(e.Y);
 						
-						bool error1=true;
-						if(rv is RVPageBreak && report.getbackArea().area==this) error1=false;
-						if(rv is RVPageBreak && report.gethdrArea().area==this) error1=false;
-						if(rv is RVPageBreak && report.getfooterArea().area==this) error1=false;
-						if(rv is RVPageBreak && report.getfooterPageArea().area==this) error1=false;
-						if(rv is RVPageBreak && report.gethdrPageArea().area==this) error1=false;
-						if(!error1) {
+						bool allowed=true;
+						if(rv is RVPageBreak && report.getbackArea().area==this) allowed=false;
+						if(rv is RVPageBreak && report.gethdrArea().area==this) allowed=false;
+						if(rv is RVPageBreak && report.getfooterArea().area==this) allowed=false;
+						if(rv is RVPageBreak && report.getfooterPageArea().area==this) allowed=false;
+						if(rv is RVPageBreak && report.gethdrPageArea().area==this) allowed=false;
+						if(!allowed) {
 							MessageBox.Show("The object is not allowed in this area","Warning",MessageBoxButtons.YesNo,MessageBoxIcon.Information);
 						}else {
 							addObject(rv);

@@ -184,7 +184,7 @@ namespace SELTANIA.RReportVB
 				if (area.dragging)
 				{
 					area.endXDragging=e.X;
-					area.endYDragging=e.Y;;
+					area.endYDragging=e.Y;
 					area.dragging=false;
 					area.selectRectangle();	
 					area.Refresh();
@@ -677,12 +677,12 @@ namespace SELTANIA.RReportVB
             return "";
     } 
     
-    public void setPropGrid(String i)
+    public void setPropGrid(String s)
     {
-        if (i.Trim().Length==0)
+        if (s.Trim().Length==0)
             area.runtimeArea.setGrid(null);
         else
-            area.runtimeArea.setGrid(RObject.convertDoubleList(i));
+            area.runtimeArea.setGrid(RObject.convertDoubleList(s));
     } 
     
     public Color getPropGrid_Color()

@@ -213,15 +213,10 @@ namespace SELTANIA.RReportVB {
     }
 
     public void updateCM() { // called to force the robjects cm co-ords into line
-      double t;
-      t=((double)xpixels)/area.report.getPropResolution();
-      robject.x=t;
-      t=((double)ypixels)/area.report.getPropResolution();
-      robject.y=t;
-      t=((double)wpixels)/area.report.getPropResolution();
-      robject.width=t;
-      t=(double)hpixels/area.report.getPropResolution();
-      robject.height=t;
+      robject.x=xpixels/area.report.getPropResolution();
+      robject.y=ypixels/area.report.getPropResolution();
+      robject.width=wpixels/area.report.getPropResolution();
+      robject.height=hpixels/area.report.getPropResolution();
     }
 
 
@@ -379,7 +374,7 @@ namespace SELTANIA.RReportVB {
 
 
     public  void viewProps() {
-      area.report.shiftPressed=false;;
+      area.report.shiftPressed=false;
       updateCM();
       propertiesF.setObject(this);
       if (!propertiesF.Visible) propertiesF.Show();
@@ -436,7 +431,6 @@ namespace SELTANIA.RReportVB {
       }
 
       if (sender==sendFrontMenu) {
-        Console.WriteLine("Send fortn");
         area.report.shiftPressed=false;
         selected=true; // ensure selected
         area.sendFrontSelected();

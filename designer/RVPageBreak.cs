@@ -1,7 +1,6 @@
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Resources;
-using System.Security.Cryptography;
 using System.Windows.Forms;
 using SELTANIA.RReport;
 

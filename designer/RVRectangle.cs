@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.IO;
 using System.Resources;
-using System.Security.Cryptography;
 using System.Windows.Forms;
 using SELTANIA.RReport;
 

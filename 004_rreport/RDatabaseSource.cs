@@ -1,5 +1,4 @@
 using System;
-using Microsoft;
 using System.Text;
 using System.Data;
 

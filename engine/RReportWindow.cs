@@ -108,8 +108,8 @@ namespace SELTANIA.RReport
 
 			// Setting window and buttons icons.
 			ResourceManager r = new ResourceManager("Images",Assembly.GetExecutingAssembly());
-			Image i = (Image)r.GetObject("onep.gif");
-			Icon = System.Drawing.Icon.FromHandle(((Bitmap)i).GetHicon());
+			Image iconImage = (Image)r.GetObject("onep.gif");
+			Icon = System.Drawing.Icon.FromHandle(((Bitmap)iconImage).GetHicon());
 			btnOnePage.Image  = (Image)r.GetObject("onep.gif");
 			btnTwoPages.Image = (Image)r.GetObject("twop.gif");
 			btnPrint.Image = (Image)r.GetObject("print.gif");
@@ -214,7 +214,7 @@ namespace SELTANIA.RReport
 			Refresh();
 		}
 
-		private void itemTFourpages_actionPerformed(Object sender,EventArgs e)
+		private void itemFourpages_actionPerformed(Object sender,EventArgs e)
 		{
 			rep.setShowPages(4);
 			updateZoomText();

@@ -490,17 +490,17 @@ bool objectActive=false;
 		}
 
  		if (key.CompareTo("HDRAREA")==0 && val.Length>0) {
-				RArea areaFooter=getAreaByName(val);
-				if (areaFooter!=null)
-				if (areaFooter!=reportHeader)
-					a.setHeaderArea(areaFooter);
+				RArea headerArea=getAreaByName(val);
+				if (headerArea!=null)
+				if (headerArea!=reportHeader)
+					a.setHeaderArea(headerArea);
 		}
 
  		if (key.CompareTo("GROUPHDR")==0 && val.Length>0) {
-				RArea areaFooter=getAreaByName(val);
-				if (areaFooter!=null)
-				if (areaFooter!=reportHeader)
-					a.setGroupHeaderArea(areaFooter);
+				RArea headerArea=getAreaByName(val);
+				if (headerArea!=null)
+				if (headerArea!=reportHeader)
+					a.setGroupHeaderArea(headerArea);
 		}
 		
  		if (key.CompareTo("GROUPFOO")==0 && val.Length>0) {
@@ -562,22 +562,22 @@ void createRReport(int reso) {
 	ViewArea.Controls.Add(PreviewCanvas);
 	AutoScroll=true;
 	Controls.Add(ViewArea);
-	RArea f=new RArea();
-	f.width=16.429;
-	f.height=0.767;
-	RField d=new RField();
-	d.name="TextPageNumber";
-	d.setConstant(false);
-	d.x=0.238;
-	d.y=0.185;
-	d.width=3.0;
-	d.height=0.423;
-	d.Align=RObject.ALIGN_LEFT;
-	d.FontColor=Color.Black;
-	d.FontType=new Font(new FontFamily("Arial"), 8.0f);
-	f.add(d);
-	d.setdefaultValue("[Page]");
-	setPageFooter(f);
+	RArea footer=new RArea();
+	footer.width=16.429;
+	footer.height=0.767;
+	RField pageNumberField=new RField();
+	pageNumberField.name="TextPageNumber";
+	pageNumberField.setConstant(false);
+	pageNumberField.x=0.238;
+	pageNumberField.y=0.185;
+	pageNumberField.width=3.0;
+	pageNumberField.height=0.423;
+	pageNumberField.Align=RObject.ALIGN_LEFT;
+	pageNumberField.FontColor=Color.Black;
+	pageNumberField.FontType=new Font(new FontFamily("Arial"), 8.0f);
+	footer.add(pageNumberField);
+	pageNumberField.setdefaultValue("[Page]");
+	setPageFooter(footer);
 }
 
 public void importLine(string key, string val) {
@@ -1088,11 +1088,11 @@ void getRSourceData(RArea a, RSource source) {
 	if (source!=null) {
 	int cont=0;
 	while (cont<a.items.size()) {
-		RObject object1=(RObject) a.items[cont];
-		string f=object1.fieldName;
-		if (f.CompareTo("")==0) f=object1.name;
-		if (!object1.isConstant()) 
-			object1.setruntimeValue(source.rsource_getData(f));
+		RObject robject=(RObject) a.items[cont];
+		string f=robject.fieldName;
+		if (f.CompareTo("")==0) f=robject.name;
+		if (!robject.isConstant()) 
+			robject.setruntimeValue(source.rsource_getData(f));
 
 		cont++;
 	}
@@ -1428,14 +1428,14 @@ double maxy=currentY;
 	bool needPages=false;
 	for (int cont=0; cont<a.items.size(); cont++) {
 	
-		RObject object1=(RObject) a.items[cont];
-		object1.area=a;
+		RObject robject=(RObject) a.items[cont];
+		robject.area=a;
 		needPages=false;
-		value=object1.getruntimeValue();
-		if (value==null) value=object1.getdefaultValue();
+		value=robject.getruntimeValue();
+		if (value==null) value=robject.getdefaultValue();
 		
 
-		if (object1.isConstant()) {
+		if (robject.isConstant()) {
 				if (value!=null) {
 					if (dateFormat!=null) {
 					if (dateFormat.Length>0) {
@@ -1461,8 +1461,8 @@ double maxy=currentY;
 			}
 
 
-			if (object1 is RField) {
-				RField f=(RField) object1;
+			if (robject is RField) {
+				RField f=(RField) robject;
 				if (f.evaluateExpression) {
 			   	if (value!=null) {
 				if (value is string) {
@@ -1475,23 +1475,23 @@ double maxy=currentY;
 				}
 			}
 			
-			if (object1 is RGraph) {
+			if (robject is RGraph) {
 			   	if (value!=null) {
 				if (value is string) {
-				string[,] d=Util.stringToArray2D((string) value, ";", "=");
-				if (d!=null) {
-				for (int c1=0; c1<d.GetLength(0); c1++) {
-					if (d.GetLength(1)==2)
-					d[c1,1]=evaluator.evaluate("="+d[c1,1], this, a).ToString();
+				string[,] pairs=Util.stringToArray2D((string) value, ";", "=");
+				if (pairs!=null) {
+				for (int c1=0; c1<pairs.GetLength(0); c1++) {
+					if (pairs.GetLength(1)==2)
+					pairs[c1,1]=evaluator.evaluate("="+pairs[c1,1], this, a).ToString();
 				}
 				}
-				value=d;
+				value=pairs;
 				}
 				}
 			}
 			
 		
-RObjectInstance obin=new RObjectInstance(currentX+object1.x+a.marginLeft, currentY+object1.y+a.marginTop, object1, value, areaRepetitionId);
+RObjectInstance obin=new RObjectInstance(currentX+robject.x+a.marginLeft, currentY+robject.y+a.marginTop, robject, value, areaRepetitionId);
 currentPage.addObjectInstance(obin, needPages, pageGraphics1);
 a.getInstance().addObjectInstance(obin);		
 if (currentPage.currentX> maxx) maxx=currentPage.currentX;
@@ -1506,16 +1506,16 @@ double maxy=0;
 	object value=null;
 	for (int cont=0; cont<a.items.size(); cont++) {
 	
-		RObject object1=(RObject) a.items[cont];object1.area=a;
-		if (object1 is RField) {
-			RField f=(RField) object1;
+		RObject robject=(RObject) a.items[cont];robject.area=a;
+		if (robject is RField) {
+			RField f=(RField) robject;
 			if (f.Expand && f.multiLine && f.isVisible()) {
-				value=object1.getruntimeValue();
-				if (value==null) value=object1.getdefaultValue();
+				value=robject.getruntimeValue();
+				if (value==null) value=robject.getdefaultValue();
 
-object1.resolution=mResolution;
-double newH=f.calculateRequiredHeight(pageGraphics1, object1.x*mResolution, object1.y*mResolution, value);
-			if (object1.y+newH > maxy) maxy=object1.y+newH;
+robject.resolution=mResolution;
+double newH=f.calculateRequiredHeight(pageGraphics1, robject.x*mResolution, robject.y*mResolution, value);
+			if (robject.y+newH > maxy) maxy=robject.y+newH;
 			}
 		}
 	}
@@ -1818,11 +1818,11 @@ public bool prepare() {
 	
 	if (!paperSizeSelected) {
 		Console.WriteLine("Selecting custom size");
-		PaperSize pS=new PaperSize("Custom", (int) ((mPageWidthCM/2.54)*100), (int) ((mPageHeightCM/2.54)*100));
+		PaperSize pS=new PaperSize("Custom", (int) ((mPageWidthCM/CmDPI)*100), (int) ((mPageHeightCM/CmDPI)*100));
 		printDocument.DefaultPageSettings.PaperSize=pS;
 	}
 	
-	printDocument.DefaultPageSettings.Margins=new Margins((int) ((marginLeft/2.54)*100), (int) ((marginRight/2.54)*100), (int) ((marginTop/2.54)*100), (int) ((marginBottom/2.54)*100));
+	printDocument.DefaultPageSettings.Margins=new Margins((int) ((marginLeft/CmDPI)*100), (int) ((marginRight/CmDPI)*100), (int) ((marginTop/CmDPI)*100), (int) ((marginBottom/CmDPI)*100));
 	}
 	
 	

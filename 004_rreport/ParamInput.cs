@@ -4,10 +4,10 @@ using System.Windows.Forms;
 
 public class ParamInput : Form { 
 
-  private Label label1 = new Label();
-  private TextBox textField1 = new TextBox();
-  private Button button1 = new Button(); 
-  private Button button2 = new Button(); 
+  private Label label = new Label();
+  private TextBox textField = new TextBox();
+  private Button btnOK = new Button(); 
+  private Button btnSkip = new Button(); 
   internal bool cancelled = true; 
   internal String result = ""; 
 
@@ -15,48 +15,48 @@ public class ParamInput : Form {
 
     this.SuspendLayout(); 
 
-    label1.Text     = "Please enter a value for parameter "+paramName+":"; 
-    label1.Location = new Point(5, 34);
-    label1.Name ="label"; 
-    label1.Size = new Size(312, 17);
-    label1.TabIndex = 4;
+    label.Text     = "Please enter a value for parameter "+paramName+":"; 
+    label.Location = new Point(5, 34);
+    label.Name ="label"; 
+    label.Size = new Size(312, 17);
+    label.TabIndex = 4;
 
-    textField1.Location = new Point(5, 59);
-    textField1.Name = "text"; 
-    textField1.Size = new Size(311, 21);
-    textField1.TabIndex = 1;
+    textField.Location = new Point(5, 59);
+    textField.Name = "text"; 
+    textField.Size = new Size(311, 21);
+    textField.TabIndex = 1;
 
-    button1.Location = new Point(70, 92);
-    button1.Name="button1"; 
-    button1.Text="OK";
-    button1.Size = new Size(75, 27);
-    button1.TabIndex = 2;
-    button1.Click += new EventHandler(button1_actionPerformed);
+    btnOK.Location = new Point(70, 92);
+    btnOK.Name="btnOK"; 
+    btnOK.Text="OK";
+    btnOK.Size = new Size(75, 27);
+    btnOK.TabIndex = 2;
+    btnOK.Click += new EventHandler(btnOK_actionPerformed);
 
-    button2.Location = new Point(161, 92);
-    button2.Name="button2"; 
-    button2.Text="Skip";
-    button2.Size = new Size(75, 27);
-    button2.TabIndex = 3;
-    button2.Click += new EventHandler(button2_actionPerformed);
+    btnSkip.Location = new Point(161, 92);
+    btnSkip.Name="btnSkip"; 
+    btnSkip.Text="Skip";
+    btnSkip.Size = new Size(75, 27);
+    btnSkip.TabIndex = 3;
+    btnSkip.Click += new EventHandler(btnSkip_actionPerformed);
     
     ClientSize = new Size(330, 135);
-    Controls.AddRange(new Control[] {label1,
-                  textField1,
-                  button1,
-                  button2}); 
+    Controls.AddRange(new Control[] {label,
+                  textField,
+                  btnOK,
+                  btnSkip}); 
     ResumeLayout(false); 
     Text = "Input Dialog"; 
     StartPosition = FormStartPosition.CenterScreen; 
   } 
 
-  private void button1_actionPerformed(System.Object sender,System.EventArgs e) { 
+  private void btnOK_actionPerformed(System.Object sender,System.EventArgs e) { 
     cancelled = false; 
-    result = textField1.Text; 
+    result = textField.Text; 
     this.Hide(); 
   }
 
-  private void button2_actionPerformed(System.Object sender,System.EventArgs e) { 
+  private void btnSkip_actionPerformed(System.Object sender,System.EventArgs e) { 
     cancelled = true; 
     this.Hide(); 
   }

@@ -19,8 +19,7 @@ namespace SELTANIA.RReport
             try
             {
                 PDFDocument = new Document(new com.lowagie.text.Rectangle(w, h), 0.0f, 0.0f, 0.0f, 0.0f);
-                PdfWriter pdfWriter = null;
-                pdfWriter = PdfWriter.getInstance(PDFDocument, new java.io.FileOutputStream(file));
+                PdfWriter pdfWriter = PdfWriter.getInstance(PDFDocument, new java.io.FileOutputStream(file));
                 PDFDocument.addAuthor("RReport");
                 PDFDocument.addSubject(title);
                 PDFDocument.open();
@@ -69,8 +68,7 @@ namespace SELTANIA.RReport
 
         internal java.awt.Color convertColor(System.Drawing.Color c) 
         {
-            java.awt.Color c1 = new java.awt.Color((c.R * 256 * 256 + c.G * 256 + c.B));
-            return c1;
+            return new java.awt.Color((c.R * 256 * 256 + c.G * 256 + c.B));
         } 
 
         protected void printRectangle(RRectangle RRec, double px, double py, object Value)
@@ -169,7 +167,6 @@ namespace SELTANIA.RReport
             {
                 if (Value is RImageFile)
                 {
-                    RImageFile RFi = (RImageFile)Value;
                     im = convertToJavaImage(((RImageFile)Value).getImage());
                 }
 
@@ -303,7 +300,7 @@ namespace SELTANIA.RReport
         protected void printCombo(RCombo RCo, double px, double py, object Value)
         {
             int colonWidth = 0;
-            int longitud = 0;
+            int valueWidth = 0;
 
             if (Value == null) Value = RCo.getdefaultValue();
 
@@ -332,7 +329,7 @@ namespace SELTANIA.RReport
 
                     string s = (string)RCo.Values[j];
                     BaseFont f = getFont(RCo.FontType);
-                    longitud = f.getWidth(s) * (int)RCo.FontType.Size / 1000;
+                    valueWidth = f.getWidth(s) * (int)RCo.FontType.Size / 1000;
 
                     if (RCo.printKey)
                     {
@@ -342,7 +339,7 @@ namespace SELTANIA.RReport
                         contentByte.setColorStroke(convertColor(RCo.KeyFontColor));
                         contentByte.setColorFill(convertColor(RCo.KeyFontColor));
                         contentByte.setFontAndSize(f1, (int)RCo.KeyFontType.Size);
-                        if (RCo.Align == RObject.ALIGN_RIGHT) contentByte.showTextAligned(PdfContentByte.ALIGN_RIGHT, val, ((int)px + RCo.widthpixel - longitud), ((int)py - RCo.heightpixel), 0);
+                        if (RCo.Align == RObject.ALIGN_RIGHT) contentByte.showTextAligned(PdfContentByte.ALIGN_RIGHT, val, ((int)px + RCo.widthpixel - valueWidth), ((int)py - RCo.heightpixel), 0);
                         if (RCo.Align == RObject.ALIGN_LEFT) contentByte.showTextAligned(PdfContentByte.ALIGN_LEFT, val, (int)px, ((int)py - RCo.heightpixel), 0);
                         contentByte.endText();
                     }
@@ -400,7 +397,7 @@ namespace SELTANIA.RReport
             string font = BaseFont.TIMES_ROMAN;
             
             int size = 10;
-            bool founded = false;
+            bool found = false;
 
             if (f != null)
             {
@@ -413,7 +410,7 @@ namespace SELTANIA.RReport
                     if (f.Bold) font = BaseFont.COURIER_BOLD;
                     if (f.Italic) font = BaseFont.COURIER_OBLIQUE;
                     if (f.Bold && f.Italic) font = BaseFont.COURIER_BOLDOBLIQUE;
-                    founded = true;
+                    found = true;
                 }
 
                 if (fName.ToLower().IndexOf("helvetica") >= 0)
@@ -422,7 +419,7 @@ namespace SELTANIA.RReport
                     if (f.Bold) font = BaseFont.HELVETICA_BOLD;
                     if (f.Italic) font = BaseFont.HELVETICA_OBLIQUE;
                     if (f.Bold && f.Italic) font = BaseFont.HELVETICA_BOLDOBLIQUE;
-                    founded = true;
+                    found = true;
                 }
 
                 if (fName.ToLower().IndexOf("roman") >= 0)
@@ -431,22 +428,22 @@ namespace SELTANIA.RReport
                     if (f.Bold) font = BaseFont.TIMES_BOLD;
                     if (f.Italic) font = BaseFont.TIMES_ITALIC;
                     if (f.Bold && f.Italic) font = BaseFont.TIMES_BOLDITALIC;
-                    founded = true;
+                    found = true;
                 }
 
                 if (fName.ToLower().IndexOf("symbol") >= 0)
                 {
                     font = BaseFont.SYMBOL;
-                    founded = true;
+                    found = true;
                 }
 
                 if (fName.ToLower().IndexOf("zapfdingbats") >= 0)
                 {
                     font = BaseFont.ZAPFDINGBATS;
-                    founded = true;
+                    found = true;
                 }
 
-                if (founded)
+                if (found)
                 {
                     try
                     {

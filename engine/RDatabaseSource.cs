@@ -89,14 +89,14 @@ namespace SELTANIA.RReport
 			
 			while (prev >= 0 && next >= 0 && next > prev)
 			{
-				System.String variab, currentvalue;
+				System.String paramName, currentvalue;
 				
-				variab = (s.Substring(prev + 2, (next) - (prev + 2)));
-				currentvalue = getParameterValue(variab);
+				paramName = s.Substring(prev + 2, next - (prev + 2));
+				currentvalue = getParameterValue(paramName);
 				
 				if (currentvalue == null && promptForParameters)
 				{
-					ParamInput view = new ParamInput(variab);
+					ParamInput view = new ParamInput(paramName);
 					view.ShowDialog();
 					if (!view.cancelled)
 						currentvalue = view.result;
@@ -181,7 +181,7 @@ namespace SELTANIA.RReport
 			System.String noTableField = FieldName;
 			int tableDesignator = FieldName.IndexOf(".");
 			if (tableDesignator > 0)
-				noTableField = FieldName.Substring(tableDesignator + 1, (FieldName.Length) - (tableDesignator + 1));
+				noTableField = FieldName.Substring(tableDesignator + 1);
 			
 			for (int i = 0; i < Cols; i++)
 			{
@@ -198,8 +198,8 @@ namespace SELTANIA.RReport
 			System.String orderClause = "";
 			
 			System.String currentSQL = pSQL;
-			int orderPos = currentSQL.ToUpper().IndexOf((System.String) "ORDER BY");
-			int groupPos = currentSQL.ToUpper().IndexOf((System.String) "GROUP BY");
+			int orderPos = currentSQL.ToUpper().IndexOf("ORDER BY");
+			int groupPos = currentSQL.ToUpper().IndexOf("GROUP BY");
 			int pos = orderPos;
 			if (orderPos <= 0)
 				pos = groupPos;
@@ -207,11 +207,11 @@ namespace SELTANIA.RReport
 				pos = groupPos;
 			if (pos > 0)
 			{
-				orderClause = currentSQL.Substring(pos, (currentSQL.Length) - (pos));
-				currentSQL = currentSQL.Substring(0, (pos) - (0)); //Remove Order by clause before appending Filter
+				orderClause = currentSQL.Substring(pos);
+				currentSQL = currentSQL.Substring(0, pos); //Remove Order by clause before appending Filter
 			}
 			
-			if (currentSQL.ToUpper().IndexOf((System.String) "WHERE") > 0)
+			if (currentSQL.ToUpper().IndexOf("WHERE") > 0)
 				return currentSQL + " AND " + filter + " " + orderClause;
 			return currentSQL + " WHERE " + filter + " " + orderClause;
 		}
@@ -264,7 +264,6 @@ namespace SELTANIA.RReport
 
         public bool rsource_start()
         {
-            System.String error = "";
             try
             {
                 foreach (System.Object p in boundParameters)
@@ -291,7 +290,6 @@ namespace SELTANIA.RReport
             }
             catch (System.Exception e)
             {
-                error = e.Message;
                 System.Console.WriteLine("Error running SQL:" + e.Message);
                 return false;
             }
@@ -306,15 +304,13 @@ namespace SELTANIA.RReport
 
             rec = st.ExecuteReader(CommandBehavior.CloseConnection);
 
-            int i = 0;
-
             DataTable table = rec.GetSchemaTable();
             //Iterate through the rows and columns of the Table
             DataRowCollection rows = table.Rows;
             ColumnNames = new String[rows.Count];
             Values = new Object[rows.Count];
             ColumnTypes = new Type[rows.Count];
-            i = 0;
+            int i = 0;
             Cols = 0;
             foreach (DataRow row in rows)
             {

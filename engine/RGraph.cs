@@ -36,11 +36,11 @@ namespace SELTANIA.RReport {
     if (dataFile.Length>0) loader.loadFromFile(url,true);
     
     if (Value is string[,]) {
-     string[,] datsource = (string[,]) Value;
-     for (int i=0;i<datsource.GetLength(0);i++)
-      if (datsource.GetLength(1)==2) {
-       loader.setSQLParameter(datsource[i,0],datsource[i,1]);
-       if (datsource[i,0].CompareTo(datsource[i,0].ToUpper())==0) loader.setParameter(datsource[i,0],datsource[i,1]);
+     string[,] pairs = (string[,]) Value;
+     for (int i=0;i<pairs.GetLength(0);i++)
+      if (pairs.GetLength(1)==2) {
+       loader.setSQLParameter(pairs[i,0],pairs[i,1]);
+       if (pairs[i,0].CompareTo(pairs[i,0].ToUpper())==0) loader.setParameter(pairs[i,0],pairs[i,1]);
       };
     };
     

@@ -71,12 +71,12 @@ namespace SELTANIA.RReport {
    try {
     if (location.IndexOf("http://")==0) {
      WebClient request = new WebClient();                
-     im = (Image) loadImageFromStream(request.OpenRead( location));
+     im = loadImageFromStream(request.OpenRead( location));
     } else 
     if (location.IndexOf("file://")==0) {
      string loc=location;
      loc= loc.Substring(7);
-     im = (Image) loadImageFromStream(new FileStream(loc,FileMode.Open,FileAccess.Read,FileShare.Read));
+     im = loadImageFromStream(new FileStream(loc,FileMode.Open,FileAccess.Read,FileShare.Read));
     }else {
      ResourceManager manager = new ResourceManager("Images",this.GetType().Assembly);
      im = (Image) manager.GetObject(location);    

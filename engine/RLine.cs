@@ -45,15 +45,15 @@ using System.Drawing.Drawing2D;
               int addh = 0;
               int ysize=System.Math.Abs(y2-y1);
               int xsize=System.Math.Abs(x2-x1);
-              double l=(double) (Math.Sqrt(ysize*ysize + xsize*xsize));
-              double xxx=(double) (xsize/l);
+              double l=Math.Sqrt(ysize*ysize + xsize*xsize);
+              double cosine=xsize/l;
               addh = 1;
               addw = 0;
-              if (xxx > Math.Cos(3.1415/3)) {
+              if (cosine > Math.Cos(3.1415/3)) {
                addh = 0;
                addw = 1;
               }
-              if (xxx > Math.Cos(3.1415/6)) {
+              if (cosine > Math.Cos(3.1415/6)) {
                addh = 0;
                addw = 1;
               }
@@ -74,31 +74,24 @@ using System.Drawing.Drawing2D;
    
    /** function to superimpose lines with patterns */
    internal void drawLineWithStyle( Graphics g,int x1, int y1, int x2, int y2) {
-     Pen pen = new Pen(color,(float) Style.getWidth());
-     if (Style.getType() == RLineStyle.LINE_DASHED) 
-      pen.DashStyle=DashStyle.Dash;
-     else if (Style.getType() == RLineStyle.LINE_DOTS) 
-      pen.DashStyle=DashStyle.Dot;
-     pen.Dispose();
-     
      if (Style.getType() == RLineStyle.LINE_NORMAL ) { 
       drawSimpleLine(g,x1,y1,x2,y2);
       return;
      };
       
-     int iPixLenght =10;
+     int iPixLength =10;
      int iPixWhite = 10;
      
      if (Style.getType() == RLineStyle.LINE_DOTS ) { 
-      iPixLenght =1;
+      iPixLength =1;
       iPixWhite = 5;
      };
      
      int ysize=System.Math.Abs(y2-y1);
      int xsize=System.Math.Abs(x2-x1);
-     double l=(double) (Math.Sqrt(ysize*ysize + xsize*xsize));
-     double xxx=(double) (xsize/l);
-     double yyy=(double) (ysize/l);
+     double l=Math.Sqrt(ysize*ysize + xsize*xsize);
+     double cosine=xsize/l;
+     double sine=ysize/l;
      
      int dirx=1;
      int diry=1;
@@ -109,10 +102,10 @@ using System.Drawing.Drawing2D;
      int cont=0;
      
      for (;;) {
-      y4 = (int) (yyy*(cont+iPixLenght))*diry;
-      x4 = (int) (xxx*(cont+iPixLenght))*dirx;
-      y3 = (int) (yyy*cont)*diry;
-      x3 = (int) (xxx*cont)*dirx;
+      y4 = (int) (sine*(cont+iPixLength))*diry;
+      x4 = (int) (cosine*(cont+iPixLength))*dirx;
+      y3 = (int) (sine*cont)*diry;
+      x3 = (int) (cosine*cont)*dirx;
                
       if (xsize< Math.Abs(x3)) {
        // end while, line drawn  
@@ -126,7 +119,7 @@ using System.Drawing.Drawing2D;
       if (xsize< Math.Abs(x4)) x4=xsize*dirx;
       if (ysize< Math.Abs(y4)) y4=ysize*diry;
       drawSimpleLine( g,x1+x3,y1+y3,x1+x4,y1+y4);
-      cont=cont+ iPixLenght+iPixWhite;
+      cont=cont+ iPixLength+iPixWhite;
      };
   }
     

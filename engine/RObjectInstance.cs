@@ -3,7 +3,7 @@ namespace SELTANIA.RReport {
  using System;
  using System.Drawing;
 
-  // RObjectIncstance is used to store information about visual objects printed
+  // RObjectInstance is used to store information about visual objects printed
   public class RObjectInstance {
    internal double mX;
    internal double mY;

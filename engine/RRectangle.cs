@@ -15,12 +15,12 @@ namespace SELTANIA.RReport {
   override public void print(Graphics g,double px,double py,object Value) {  
     if (fill) {
      using (SolidBrush brush = new SolidBrush(fillColor))
-      g.FillRectangle( brush, new Rectangle((int) px,(int)py,(int) widthpixel-1,(int) heightpixel -1));
+      g.FillRectangle( brush, new Rectangle((int) px,(int)py,widthpixel-1,heightpixel -1));
     };
     
     if (Style==null) return;    
     using (Pen pen = new Pen(Style.Color))
-     g.DrawRectangle( pen, new Rectangle((int) px,(int)py,(int) widthpixel-1,(int) heightpixel -1));
+     g.DrawRectangle( pen, new Rectangle((int) px,(int)py,widthpixel-1,heightpixel -1));
    }
 
 

@@ -135,14 +135,14 @@ namespace SELTANIA.RReport.Exp
 		    String t = "";
             bool endoftext = x >= s.Length;
 
-		    bool sgt=false;
+		    bool advance=false;
 		    while (!endoftext)
 		    {
 			    endoftext = x >= s.Length;
 			    if (!endoftext)
 				    c = s[x];
 
-			    sgt=false;
+			    advance=false;
 			    if (field_mode)
 			    {
 				    if (!endoftext && c!=']')
@@ -154,11 +154,11 @@ namespace SELTANIA.RReport.Exp
 					    items[counter++]=T_FIELD;
 					    t="";
 				    }
-				    sgt=true;
+				    advance=true;
 			    }
 			    else if (string_mode)
 			    {
-				    sgt = true;
+				    advance = true;
 				    bool last_quote_at_this_point = last_quote;
 				    if (c !='\"' || last_quote)
 					    if (!endoftext)
@@ -206,41 +206,41 @@ namespace SELTANIA.RReport.Exp
 	                        t += c;
 							break;
 					}
-					sgt=true;
+					advance=true;
 				    
 				    if (t.CompareTo("\"")==0)
 				    {
 					    string_mode = true;
 					    t = "";
-					    sgt = true;
+					    advance = true;
 				    }
 
 				    if (t.CompareTo(",")==0)
 				    {
 					    items[counter++]=T_PARAM_SEPARATOR;
 					    t="";
-					    sgt=true;
+					    advance=true;
 				    }
 
 				    if (t.CompareTo("[")==0)
 				    {
 					    field_mode = true;
 					    t = "";
-					    sgt = true;
+					    advance = true;
 				    }
 
 				    if (t.CompareTo("(")==0)
 				    {
 					    items[counter++]=T_BRACKET_OPEN;
 					    t="";
-					    sgt=true;
+					    advance=true;
 				    }
 
 				    if (t.CompareTo(")")==0)
 				    {
 					    items[counter++]=T_BRACKET_CLOSE;
 					    t="";
-					    sgt=true;
+					    advance=true;
 				    }
 
 				    if (t.Equals("&") || 
@@ -255,11 +255,11 @@ namespace SELTANIA.RReport.Exp
 					    values[counter]=t.ToUpper();
 					    items[counter++]=T_OPERATOR;
 					    t="";
-					    sgt=true;
+					    advance=true;
 				    }
 			    }
 
-			    if (sgt)
+			    if (advance)
 			    { 
 				    x++;
 				    c=' ';
@@ -546,9 +546,9 @@ namespace SELTANIA.RReport.Exp
 				    if (name.ToUpper().Equals("%"))
 					    return (p1 % p2);
 				    if (name.ToUpper().Equals("\\"))
-					    return (double)Math.Floor(p1/p2);
+					    return Math.Floor(p1/p2);
                     if (name.ToUpper().Equals("^"))
-                        return (double)Math.Pow(p1, p2);
+                        return Math.Pow(p1, p2);
                 }
 			    catch (Exception e)
 			    {
@@ -565,7 +565,7 @@ namespace SELTANIA.RReport.Exp
 			    try
 			    {
 				    Double l = toDouble(parameters[0]);
-				    return (double)Math.Round(l);
+				    return Math.Round(l);
 			    }
 			    catch (Exception e)
 			    {
@@ -586,7 +586,7 @@ namespace SELTANIA.RReport.Exp
 			    try
 			    {
 				    double d = toDouble(parameters[0]);
-				    return (double)Math.Floor(d);
+				    return Math.Floor(d);
 			    }
 			    catch (Exception e)
 			    {
@@ -714,15 +714,15 @@ namespace SELTANIA.RReport.Exp
 		    {
 			    RAreaInstance ri = (RAreaInstance) v.elementAt(i);
 			    RObjectInstance o = ri.getObjectInstance(s);
-			    Object valor = null;
+			    Object value = null;
 			    if (o != null)
-				    valor = o.getValue();
-			    if (valor != null)
+				    value = o.getValue();
+			    if (value != null)
 			    {
 				    double n = 0;
 				    try
 				    {
-					    n =toDouble(valor);
+					    n =toDouble(value);
 				    }
 				    catch (Exception ex)
 				    {
@@ -759,7 +759,7 @@ namespace SELTANIA.RReport.Exp
 		    }
 		    if (functionName.ToUpper().CompareTo("AVG") == 0 && count > 0)
 			    ret /= count;
-		    return (double)ret;
+		    return ret;
 	    }
 
 	    private String rtrim(String s)

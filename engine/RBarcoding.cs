@@ -37,8 +37,7 @@ namespace SELTANIA.RReport {
             }
            if (paint) {
                barcode.setSize(widthpixel, heightpixel);
-                Graphics gb;
-                gb = Graphics.FromImage(barcodeImage);
+                Graphics gb = Graphics.FromImage(barcodeImage);
                 using (SolidBrush back = new SolidBrush(barcode.BarBackColor))
                     gb.FillRectangle(back, 0, 0, widthpixel, heightpixel);
                 barcode.paintBarcode(gb);
@@ -50,97 +49,95 @@ namespace SELTANIA.RReport {
         }
         public override void setruntimeValue(object Value) {
             runtimeValue = Value;
-            string aux = "";
+            string code = "";
             if (Value is string)
-                aux = (string)Value;
+                code = (string)Value;
             if (Value is int)
-                aux = ""+(int)Value;
+                code = ""+(int)Value;
             if (Value is double)
-                aux = "" + (double)Value;
-            if (aux.Length == 0 && Value != null)
-                aux = Value.ToString();
+                code = "" + (double)Value;
+            if (code.Length == 0 && Value != null)
+                code = Value.ToString();
 
-                //print Aux to the barcode buffer
-                if (barcode.Code.CompareTo(aux) != 0) paint = true;
-                barcode.Code = aux;
+                //print the code to the barcode buffer
+                if (barcode.Code.CompareTo(code) != 0) paint = true;
+                barcode.Code = code;
         }
         public override void importLine(String key, String val) {
             try {
                 //Barcodes are special objects, they are stored as a collection of key and value pairs
                 base.importLine(key, val);
-                string k = key;
-                string value = val;
-                if (k.CompareTo("CODETYPE") == 0)
-                    barcode.BarType = (SELTANIA.RBarcode.Rbarcode1D.tbarType)Convert.ToInt32(value);
-                if (k.CompareTo("NSIZE") == 0)
-                    barcode.Nsize = Convert.ToInt32(value);
-                if (k.CompareTo("SUP_CODE") == 0)
-                    barcode.BarSupplement = value;
-                if (k.CompareTo("SUP_SEPA") == 0)
-                    barcode.BarSupSeparation = Convert.ToInt32(value);
-                if (k.CompareTo("SUP_HEIG") == 0)
-                    barcode.BarSupHeight = Convert.ToInt32(value);
-                if (k.CompareTo("SUPPLEME") == 0) {
-                    if (value.CompareTo("2") == 0)
+                if (key.CompareTo("CODETYPE") == 0)
+                    barcode.BarType = (SELTANIA.RBarcode.Rbarcode1D.tbarType)Convert.ToInt32(val);
+                if (key.CompareTo("NSIZE") == 0)
+                    barcode.Nsize = Convert.ToInt32(val);
+                if (key.CompareTo("SUP_CODE") == 0)
+                    barcode.BarSupplement = val;
+                if (key.CompareTo("SUP_SEPA") == 0)
+                    barcode.BarSupSeparation = Convert.ToInt32(val);
+                if (key.CompareTo("SUP_HEIG") == 0)
+                    barcode.BarSupHeight = Convert.ToInt32(val);
+                if (key.CompareTo("SUPPLEME") == 0) {
+                    if (val.CompareTo("2") == 0)
                         barcode.BarUPCEANSupplement2 = barcode.BarSupplement;
-                    if (value.CompareTo("5") == 0)
+                    if (val.CompareTo("5") == 0)
                         barcode.BarUPCEANSupplement5 = barcode.BarSupplement;
                 }
-                if (k.CompareTo("POSTNETT") == 0)
-                    barcode.BarPostnetHeightTallBar = Convert.ToInt32(value);
-                if (k.CompareTo("POSTNETS") == 0)
-                    barcode.BarPostnetHeightShortBar = Convert.ToInt32(value);
-                if (k.CompareTo("XSIZE") == 0)
-                    barcode.Xsize = Convert.ToInt32(value);
-                if (k.CompareTo("ISIZE") == 0)
-                    barcode.Isize = Convert.ToInt32(value);
-                if (k.CompareTo("LEFTMARG") == 0)
-                    barcode.BarleftMargin = Convert.ToInt32(value);
-                if (k.CompareTo("TOPMARGI") == 0)
-                    barcode.BartopMargin = Convert.ToInt32(value);
-                if (k.CompareTo("BARCOLOR") == 0)
-                    barcode.BarForeColor = convertColor(value);
-                if (k.CompareTo("FONTC") == 0)
-                    barcode.BarFontColor = convertColor(value);
-                if (k.CompareTo("BACKC") == 0)
-                    barcode.BarBackColor = convertColor(value);
-                if (k.CompareTo("TEXTTOP") == 0)
-                    barcode.BarTextOnTop = value.CompareTo("Y") == 0;
-                if (k.CompareTo("GUARDBAR") == 0)
-                    barcode.BarguardBars = (value.CompareTo("Y") == 0);
-                if (k.CompareTo("UPCES") == 0) {
-                    if (value.CompareTo("0") == 0)
+                if (key.CompareTo("POSTNETT") == 0)
+                    barcode.BarPostnetHeightTallBar = Convert.ToInt32(val);
+                if (key.CompareTo("POSTNETS") == 0)
+                    barcode.BarPostnetHeightShortBar = Convert.ToInt32(val);
+                if (key.CompareTo("XSIZE") == 0)
+                    barcode.Xsize = Convert.ToInt32(val);
+                if (key.CompareTo("ISIZE") == 0)
+                    barcode.Isize = Convert.ToInt32(val);
+                if (key.CompareTo("LEFTMARG") == 0)
+                    barcode.BarleftMargin = Convert.ToInt32(val);
+                if (key.CompareTo("TOPMARGI") == 0)
+                    barcode.BartopMargin = Convert.ToInt32(val);
+                if (key.CompareTo("BARCOLOR") == 0)
+                    barcode.BarForeColor = convertColor(val);
+                if (key.CompareTo("FONTC") == 0)
+                    barcode.BarFontColor = convertColor(val);
+                if (key.CompareTo("BACKC") == 0)
+                    barcode.BarBackColor = convertColor(val);
+                if (key.CompareTo("TEXTTOP") == 0)
+                    barcode.BarTextOnTop = val.CompareTo("Y") == 0;
+                if (key.CompareTo("GUARDBAR") == 0)
+                    barcode.BarguardBars = (val.CompareTo("Y") == 0);
+                if (key.CompareTo("UPCES") == 0) {
+                    if (val.CompareTo("0") == 0)
                         barcode.BarUPCESytem = SELTANIA.RBarcode.Rbarcode1D.tUPCESystem.tUPCE_0;
-                    if (value.CompareTo("1") == 0)
+                    if (val.CompareTo("1") == 0)
                         barcode.BarUPCESytem = SELTANIA.RBarcode.Rbarcode1D.tUPCESystem.tUPCE_1;
                 }
-                if (k.CompareTo("CODABARS") == 0) {
-                    if (value.Length > 0)
-                        barcode.BarCODABARStartChar = value.Substring(0, 1);
+                if (key.CompareTo("CODABARS") == 0) {
+                    if (val.Length > 0)
+                        barcode.BarCODABARStartChar = val.Substring(0, 1);
                 }
-                if (k.CompareTo("CODABARP") == 0) {
-                    if (value.Length > 0)
-                        barcode.BarCODABARStopChar = value.Substring(0, 1);
+                if (key.CompareTo("CODABARP") == 0) {
+                    if (val.Length > 0)
+                        barcode.BarCODABARStopChar = val.Substring(0, 1);
                 }
-                if (k.CompareTo("TEXTFONT") == 0)
-                    barcode.BarFont = convertFont(value);
-                if (k.CompareTo("HSIZE") == 0)
-                    barcode.Hsize = Convert.ToInt32(value);
-                if (k.CompareTo("BARCODE") == 0)
-                    barcode.Code = value;
-                if (k.CompareTo("CHECKC") == 0)
-                    barcode.BarCheckCharacter = ((value.CompareTo("Y") == 0));
-                if (k.CompareTo("CODE128S") == 0) {
-                    if (value == "A")
+                if (key.CompareTo("TEXTFONT") == 0)
+                    barcode.BarFont = convertFont(val);
+                if (key.CompareTo("HSIZE") == 0)
+                    barcode.Hsize = Convert.ToInt32(val);
+                if (key.CompareTo("BARCODE") == 0)
+                    barcode.Code = val;
+                if (key.CompareTo("CHECKC") == 0)
+                    barcode.BarCheckCharacter = ((val.CompareTo("Y") == 0));
+                if (key.CompareTo("CODE128S") == 0) {
+                    if (val == "A")
                         barcode.BarCode128Set = SELTANIA.RBarcode.Rbarcode1D.tCode128Type.setA;
-                    if (value == "B")
+                    if (val == "B")
                         barcode.BarCode128Set = SELTANIA.RBarcode.Rbarcode1D.tCode128Type.setB;
-                    if (value == "C")
+                    if (val == "C")
                         barcode.BarCode128Set = SELTANIA.RBarcode.Rbarcode1D.tCode128Type.setC;
                 }
 
-                if (k.CompareTo("BARHEIGH") == 0)
-                    barcode.BarHeight = Convert.ToInt32(value);
+                if (key.CompareTo("BARHEIGH") == 0)
+                    barcode.BarHeight = Convert.ToInt32(val);
             } catch (Exception e) {
                 Console.WriteLine (e.Message);
             }

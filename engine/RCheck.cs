@@ -17,9 +17,9 @@ namespace SELTANIA.RReport {
 
         public RCheck() {
             constant = false;
-            RImageFile true1 = new RImageFile("true.jpg");
-            true1.loadImage();
-            paValue[1] = true1;
+            RImageFile trueImage = new RImageFile("true.jpg");
+            trueImage.loadImage();
+            paValue[1] = trueImage;
             imageHTMLTrue = "com/lanviren/images/true.jpg";
             imageHTMLFalse = "";
         }

@@ -40,7 +40,7 @@ namespace SELTANIA.RReport {
             if (Value is double)  Value = Convert.ToString((double)Value);
             if (Value is String == false) return;
 
-            string Values1 = (string)Value;
+            string selectedKey = (string)Value;
 
             //calculates the also the width of the key
             keyWidth = 0;
@@ -49,14 +49,14 @@ namespace SELTANIA.RReport {
                 keyWidth = (int)(g.MeasureString((String)Value + " ", KeyFontType)).Width;
                 keyHeight = (int)g.MeasureString((String)Value + " ", KeyFontType).Height;
             }
-            for (i = 0; i < Keys.GetLength(0) && !Values1.CompareTo(Keys[i]).Equals(0); i++) ;
+            for (i = 0; i < Keys.GetLength(0) && !selectedKey.CompareTo(Keys[i]).Equals(0); i++) ;
             if (i >= Keys.GetLength(0)) return;
             if (i >= Values.GetLength(0)) return;
             if (Values[i] == null) return;
             if (Values[i] is String)
             {
-                String svalue1 = (String)Values[i];
-                SizeF size0 = g.MeasureString(svalue1, FontType);
+                String valueText = (String)Values[i];
+                SizeF size0 = g.MeasureString(valueText, FontType);
                 int height0=(int) size0.Height;
                 int width0 = (int)size0.Width + keyWidth;
                 int vspace = 0;
@@ -75,10 +75,10 @@ namespace SELTANIA.RReport {
                 if (printKey)
                 {
                     using (SolidBrush keyBrush = new SolidBrush(KeyFontColor))
-                        g.DrawString(Values1, KeyFontType, keyBrush, (int)px + hspace, (int)py+vspace);
+                        g.DrawString(selectedKey, KeyFontType, keyBrush, (int)px + hspace, (int)py+vspace);
                 }
                 using (SolidBrush brush = new SolidBrush(FontColor))
-                    g.DrawString(svalue1, FontType, brush, (int)px +  keyWidth+hspace, (int)py + vspace);
+                    g.DrawString(valueText, FontType, brush, (int)px +  keyWidth+hspace, (int)py + vspace);
             }
         
             if (Values[i] is Image || Values[i] is RImageFile) {
@@ -93,7 +93,7 @@ namespace SELTANIA.RReport {
                 if (printKey)
                 {
                     using (SolidBrush keyBrush = new SolidBrush(KeyFontColor))
-                        g.DrawString(Values1, KeyFontType, keyBrush, (int)px, (int)py);
+                        g.DrawString(selectedKey, KeyFontType, keyBrush, (int)px, (int)py);
                 }
 
 

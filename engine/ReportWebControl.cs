@@ -32,8 +32,7 @@ namespace SELTANIA.RReport{
 		protected override void Render(HtmlTextWriter writer){
 			
 			Report rep=new Report();
-			bool ok;
-			ok=rep.importReport(m_repFile);
+			bool ok=rep.importReport(m_repFile);
 			if(!ok) writer.Write("Error loading "+m_repFile);
 			else{
 			    if(format.ToUpper().CompareTo("PDF")!=0) rep.setDHTMLActive(true);
@@ -48,9 +47,7 @@ namespace SELTANIA.RReport{
 					rep.exportPDF(m_pdfFile);
 					writer.Write("<a href=\""+m_pdfFile+"\">"+m_pdfFile+" </a>");
 				}else{
-				    string div;
-					div=rep.getHTML();
-					writer.Write(div);
+					writer.Write(rep.getHTML());
 				}
 			}
 		}

@@ -157,29 +157,29 @@ namespace SELTANIA.RReport
         internal static Color convertColor(string c)
 		{
 			int alfa = 255;
-			bool founded = false;
+			bool found = false;
 			Color col = Color.Black;
 			
-			if (c.ToUpper().CompareTo("RED") == 0)  {col = Color.Red;   founded = true; }
-			if (c.ToUpper().CompareTo("BLACK") == 0)  {col = Color.Black;   founded = true; }
-			if (c.ToUpper().CompareTo("BLUE") == 0)  {col = Color.Blue;  founded = true; }
-			if (c.ToUpper().CompareTo("CYAN") == 0)  {col = Color.Cyan;  founded = true; }
-			if (c.ToUpper().CompareTo("DARKGRAY") == 0) {col = Color.DarkGray; founded = true; }
-			if (c.ToUpper().CompareTo("GRAY") == 0)  {col = Color.Gray;  founded = true; }
-			if (c.ToUpper().CompareTo("GREEN") == 0)  {col = Color.Green;  founded = true; }
-			if (c.ToUpper().CompareTo("LIGHTGRAY") == 0) {col = Color.LightGray;  founded = true; }
-			if (c.ToUpper().CompareTo("MAGENTA") == 0) {col = Color.Magenta;  founded = true; }
-			if (c.ToUpper().CompareTo("ORANGE") == 0)  {col = Color.Orange;  founded = true; }
-			if (c.ToUpper().CompareTo("PINK") == 0)  {col = Color.Pink;  founded = true; }
-			if (c.ToUpper().CompareTo("WHITE") == 0)  {col = Color.White;  founded = true; }
-			if (c.ToUpper().CompareTo("YELLOW") == 0) {col = Color.Yellow;  founded = true; }
-			if (c.ToUpper().CompareTo("") == 0)  {col = Color.Black;  founded = true; }
+			if (c.ToUpper().CompareTo("RED") == 0)  {col = Color.Red;   found = true; }
+			if (c.ToUpper().CompareTo("BLACK") == 0)  {col = Color.Black;   found = true; }
+			if (c.ToUpper().CompareTo("BLUE") == 0)  {col = Color.Blue;  found = true; }
+			if (c.ToUpper().CompareTo("CYAN") == 0)  {col = Color.Cyan;  found = true; }
+			if (c.ToUpper().CompareTo("DARKGRAY") == 0) {col = Color.DarkGray; found = true; }
+			if (c.ToUpper().CompareTo("GRAY") == 0)  {col = Color.Gray;  found = true; }
+			if (c.ToUpper().CompareTo("GREEN") == 0)  {col = Color.Green;  found = true; }
+			if (c.ToUpper().CompareTo("LIGHTGRAY") == 0) {col = Color.LightGray;  found = true; }
+			if (c.ToUpper().CompareTo("MAGENTA") == 0) {col = Color.Magenta;  found = true; }
+			if (c.ToUpper().CompareTo("ORANGE") == 0)  {col = Color.Orange;  found = true; }
+			if (c.ToUpper().CompareTo("PINK") == 0)  {col = Color.Pink;  found = true; }
+			if (c.ToUpper().CompareTo("WHITE") == 0)  {col = Color.White;  found = true; }
+			if (c.ToUpper().CompareTo("YELLOW") == 0) {col = Color.Yellow;  found = true; }
+			if (c.ToUpper().CompareTo("") == 0)  {col = Color.Black;  found = true; }
 
 			try
 			{
 				int color = 0;
 		
-				if (founded) color = col.ToArgb() & 0xffffff;
+				if (found) color = col.ToArgb() & 0xffffff;
 				else color = Convert.ToInt32(c, 16);
 
 				return Color.FromArgb(alfa, (color & 0xff0000) >> 16, (color & 0xff00) >> 8, (color & 0xff));

@@ -1150,7 +1150,7 @@ namespace SELTANIA.RReport
 
 			RPicture scPic = a.getBackgroundImage();
 
-			RObjectInstance object1;
+			RObjectInstance obin;
 
 			if (!sc.Equals(mPageBackground)){
 				RRectangle ras = new RRectangle();
@@ -1164,12 +1164,12 @@ namespace SELTANIA.RReport
 				ras.fill=true;
 				ras.selectable=false;
 				
-				object1=new RObjectInstance(ras.x,ras.y,ras,null,areaRepetitionId);
-				currentPage.addObjectInstance(object1,false,pageGraphics1);
+				obin=new RObjectInstance(ras.x,ras.y,ras,null,areaRepetitionId);
+				currentPage.addObjectInstance(obin,false,pageGraphics1);
 			}
 			if (scPic!=null){
-				object1=new RObjectInstance((currentX+scPic.x + a.marginLeft),(currentY+scPic.y + a.marginTop),scPic,null,areaRepetitionId);
-				currentPage.addObjectInstance(object1,false,pageGraphics1);
+				obin=new RObjectInstance((currentX+scPic.x + a.marginLeft),(currentY+scPic.y + a.marginTop),scPic,null,areaRepetitionId);
+				currentPage.addObjectInstance(obin,false,pageGraphics1);
 			}
 		}
 
@@ -1192,8 +1192,8 @@ namespace SELTANIA.RReport
 						lis.height=(p.bottomY-p.topY-p.area.marginTop);
 						lis.Style=p.area.getGridStyle();
 						
-						RObjectInstance object1=new RObjectInstance((lis.x+p.x),(lis.y+p.topY),lis,null,areaRepetitionId);
-						currentPage.addObjectInstance(object1,false,pageGraphics1);
+						RObjectInstance obin=new RObjectInstance((lis.x+p.x),(lis.y+p.topY),lis,null,areaRepetitionId);
+						currentPage.addObjectInstance(obin,false,pageGraphics1);
 					}
 				}
 				if (p.area.getFrameType() == RArea.FRAME_PAGE)
@@ -1206,8 +1206,8 @@ namespace SELTANIA.RReport
 					f.height=((p.bottomY-p.topY) - p.area.marginTop/3 - p.area.marginBottom/3);
 					f.Style=(p.area.getFrameStyle());
 					
-					RObjectInstance object1=new RObjectInstance((f.x+p.x),(f.y+p.topY),f,null,areaRepetitionId);
-					currentPage.addObjectInstance(object1,false,pageGraphics1);
+					RObjectInstance obin=new RObjectInstance((f.x+p.x),(f.y+p.topY),f,null,areaRepetitionId);
+					currentPage.addObjectInstance(obin,false,pageGraphics1);
 				}
 				if (p.area.getFrameType() == RArea.FRAME_PAGE_NO_TOP)
 				{
@@ -1219,8 +1219,8 @@ namespace SELTANIA.RReport
 					l.height=((p.bottomY-p.topY) - p.area.marginTop/3 - p.area.marginBottom/3);
 					l.Style=(p.area.getFrameStyle());
 
-					RObjectInstance object1=new RObjectInstance((l.x+p.x),(l.y+p.topY),l,null,areaRepetitionId);
-					currentPage.addObjectInstance(object1,false,pageGraphics1);
+					RObjectInstance obin=new RObjectInstance((l.x+p.x),(l.y+p.topY),l,null,areaRepetitionId);
+					currentPage.addObjectInstance(obin,false,pageGraphics1);
 
 					RLine l2 = new RLine();
 					l2.x=(p.area.marginLeft/3 + p.area.width - p.area.marginLeft/3 - p.area.marginRight/3);
@@ -1319,8 +1319,8 @@ namespace SELTANIA.RReport
 			
 			f.Style=frameStyle;
 
-			RObjectInstance object1=new RObjectInstance(f.x,f.y,f,null,areaRepetitionId);
-			currentPage.addObjectInstance(object1,false,pageGraphics1);
+			RObjectInstance obin=new RObjectInstance(f.x,f.y,f,null,areaRepetitionId);
+			currentPage.addObjectInstance(obin,false,pageGraphics1);
 		}
 
 		private void pageBreak(bool reportBreak){
@@ -1690,8 +1690,8 @@ namespace SELTANIA.RReport
 				area.height=((a.height) - a.marginTop/3 - a.marginBottom/3);
 				area.Style=a.getFrameStyle();
 
-				RObjectInstance object1=new RObjectInstance(area.x,area.y,area,null,areaRepetitionId);
-				currentPage.addObjectInstance(object1,false,pageGraphics1);
+				RObjectInstance obin=new RObjectInstance(area.x,area.y,area,null,areaRepetitionId);
+				currentPage.addObjectInstance(obin,false,pageGraphics1);
 			}
 
 			for (int i=0; i < areas.size(); i++ ){
@@ -1717,8 +1717,8 @@ namespace SELTANIA.RReport
 							l.height=(0);
 							l.Style=(p.area.getGridStyle());
 
-							RObjectInstance object1=new RObjectInstance(l.x+a.x,l.y+a.y,l,null,areaRepetitionId);
-							currentPage.addObjectInstance(object1,false,pageGraphics1);
+							RObjectInstance obin=new RObjectInstance(l.x+a.x,l.y+a.y,l,null,areaRepetitionId);
+							currentPage.addObjectInstance(obin,false,pageGraphics1);
 						}
 					
 					}

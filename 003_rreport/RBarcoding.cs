@@ -185,10 +185,10 @@ namespace SELTANIA.RReport
 				
 				//CODABAR stop start
 				if (command.CompareTo("CODABARS") == 0 && parameter.Length > 0)
-					barcode.BarCODABARStartChar = parameter.Substring(0, (1) - (0));
+					barcode.BarCODABARStartChar = parameter.Substring(0, 1);
 				
 				if (command.CompareTo("CODABARP") == 0 && parameter.Length > 0)
-					barcode.BarCODABARStopChar = parameter.Substring(0, (1) - (0));
+					barcode.BarCODABARStopChar = parameter.Substring(0, 1);
 				
 				//Font
 				
